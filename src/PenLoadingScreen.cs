@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class PenLoadingScreen : MonoBehaviour
+{
+	public GameObject loadingScreen = null;
+
+	void Update ()
+	{
+		float loadProgress = PenParent.loadingPenProgress;
+		
+		// The loading screen stays up until the pen reports full progress, a value of 1.
+		loadingScreen.SetActive(loadProgress < 1);
+	}
+}

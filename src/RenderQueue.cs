@@ -1,0 +1,26 @@
+using UnityEngine;
+
+public class RenderQueue : MonoBehaviour {
+
+	public int renderQueue = 0;
+	private int rendQ = 0;
+
+	private Material mMat;
+
+	void Start()
+	{
+		// Renderer.material gives this renderer its own material copy, so the queue change does
+		// not touch shared users.
+		mMat = GetComponent<Renderer>().material;
+		mMat.renderQueue = renderQueue;
+		rendQ = renderQueue;
+	}
+
+	void Update()
+	{
+		if(rendQ != renderQueue)
+		{
+			mMat.renderQueue = renderQueue;
+		}
+	}
+}
