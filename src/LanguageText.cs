@@ -58,8 +58,8 @@ public class LanguageText : MonoBehaviour {
         });
 
 
-        // This raises OnTextRefreshed with no null check, so it throws when no handler is
-        // subscribed.
-        OnTextRefreshed();
+        // Raised only when something has subscribed.
+        if (OnTextRefreshed != null)
+            OnTextRefreshed();
     }
 }

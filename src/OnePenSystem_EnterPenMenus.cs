@@ -92,7 +92,7 @@ public class EnterPenMenus : MonoBehaviour
 
 	public void UnlockFinished()
 	{
-		if (PenGameSelectionScreen.unlockIntoMinigame != PenGameController.SelectedGame.None)
+		if (PenGameSelectionScreen.unlockIntoMinigame != PenModeController.SelectedPenCreature.Clownfish)
 		{
 			gameScreen.gameObject.SetActive(true);
 
@@ -106,7 +106,7 @@ public class EnterPenMenus : MonoBehaviour
 	{
 		IAPHandler.OnPurchaseFinished += HandleOnPurchaseFinished;
 
-		IAPHandler.MakePurchase ("YOUR_PEN_UNLOCK_PRODUCT_ID");
+		IAPHandler.MakePurchase (IAPHandler.PENANIMAL_UNLOCK);
 	}
 
 	void HandleOnPurchaseFinished (bool wasSuccessful, string productID)
@@ -125,7 +125,7 @@ public class EnterPenMenus : MonoBehaviour
 	{
 		IAPHandler.OnRestoreFinished += HandleOnRestoreFinished;
 		
-		IAPHandler.RestorePurchase ("YOUR_PEN_UNLOCK_PRODUCT_ID");
+		IAPHandler.RestorePurchase (IAPHandler.PENANIMAL_UNLOCK);
 	}
 
 	void HandleOnRestoreFinished (bool wasSuccessful, string productID)

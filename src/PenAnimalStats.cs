@@ -39,7 +39,7 @@ public class PenAnimalStats : MonoBehaviour
 	public static string GetTranslatedAnimalName(PenModeController.SelectedPenCreature _creatureType)
 	{
 		string translatedName = string.Empty;
-		if(_creatureType == PenModeController.SelectedPenCreature.Nemo)
+		if(_creatureType == PenModeController.SelectedPenCreature.Clownfish)
 		{
 			translatedName ="Clown Anemonefish";
 		}
@@ -69,8 +69,8 @@ public class PenAnimalStats : MonoBehaviour
 	
 	public static bool CreatureUnlocked(PenModeController.SelectedPenCreature _penAnimal)
 	{
-		// Nemo always counts as unlocked, so no PlayerPrefs key is ever read for it.
-		if(_penAnimal == PenModeController.SelectedPenCreature.Nemo) return true;
+		// Clownfish always counts as unlocked, so no PlayerPrefs key is ever read for it.
+		if(_penAnimal == PenModeController.SelectedPenCreature.Clownfish) return true;
 		return PlayerPrefs.GetInt(_penAnimal + Stats_PlayerPrefsName_Locked, 0) == 1;
 	}
 

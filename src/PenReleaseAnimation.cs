@@ -227,7 +227,7 @@ public class PenReleaseAnimation : MonoBehaviour {
         regularGUI.SetActive(true);
         releaseGUI.SetActive(false);
 
-        if (PenModeController.interactionType == PenModeController.InteractionType.VRAR) {
+        if (PenModeController.interactionType == PenModeController.InteractionType.AR) {
             penController.ToggleSceneAndGUI(penController.isTracking);
         }
 

@@ -25,7 +25,7 @@ public class VRTrackingAndUnlock : MonoBehaviour {
 
 		// Stored as a string; any value except "false" counts as unlocked.
 		unlockedByScanning = (PlayerPrefs.GetString("unlockedByScanning", "false") == "false") ? false : true;
-		unlockedByPurchase = IAPHandler.IsProductUnlocked("com.popartoys.sealifebook.vrmode");
+		unlockedByPurchase = IAPHandler.IsProductUnlocked(IAPHandler.VRMODE_UNLOCK);
 		
 		// Unlocked users get the tutorial, others the unlock prompt; the prompt state follows the
 		// tutorial's state, so order matters.
@@ -64,7 +64,7 @@ public class VRTrackingAndUnlock : MonoBehaviour {
 	
 	public void DestroyPurchaseScreens(){
 		
-		if (IAPHandler.IsProductUnlocked("com.popartoys.sealifebook.vrmode") || unlockedByScanning){	
+		if (IAPHandler.IsProductUnlocked(IAPHandler.VRMODE_UNLOCK) || unlockedByScanning){	
 			foreach (GameObject go in destroyIfUnlocked){
 				Destroy(go, 1f);
 			}
@@ -86,12 +86,12 @@ public class VRTrackingAndUnlock : MonoBehaviour {
 		// Handlers unsubscribe themselves on completion so a repeated tap does not stack duplicate
 		// callbacks.
 		IAPHandler.OnPurchaseFinished += HandleIAPHandlerOnPurchaseFinished;
-		IAPHandler.MakePurchase("com.popartoys.sealifebook.vrmode");
+		IAPHandler.MakePurchase(IAPHandler.VRMODE_UNLOCK);
 	}
 	
 	public void RestorePurchases(){
 		IAPHandler.OnRestoreFinished += HandleIAPHandlerOnRestoreFinished;
-		IAPHandler.RestorePurchase("com.popartoys.sealifebook.vrmode");
+		IAPHandler.RestorePurchase(IAPHandler.VRMODE_UNLOCK);
 	}
 	
 	void HandleIAPHandlerOnRestoreFinished(bool wasSuccessful, string productID)
@@ -99,7 +99,7 @@ public class VRTrackingAndUnlock : MonoBehaviour {
 		// remove delegate
 		IAPHandler.OnRestoreFinished -= HandleIAPHandlerOnRestoreFinished;
 		
-		if (wasSuccessful && productID == "com.popartoys.sealifebook.vrmode"){
+		if (wasSuccessful && productID == IAPHandler.VRMODE_UNLOCK){
 			PurchasedVR();
 		}
 	}
@@ -109,7 +109,7 @@ public class VRTrackingAndUnlock : MonoBehaviour {
 	{
 		IAPHandler.OnPurchaseFinished -= HandleIAPHandlerOnPurchaseFinished;
 		
-		if (wasSuccessful && productID == "com.popartoys.sealifebook.vrmode"){
+		if (wasSuccessful && productID == IAPHandler.VRMODE_UNLOCK){
 			PurchasedVR();
 		}
 	}
