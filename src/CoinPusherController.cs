@@ -43,7 +43,7 @@ public class CoinPusherController : MonoBehaviour {
 		gameOverScreen.SetActive(true);
 		
 		gameOverCoinsDropped.text = (coinsEarned).ToString();
-		gameOverPrizesDropped.text = netChange.ToString();
+		gameOverPrizesDropped.text = prizesEarned.ToString();
 		gameOverBonusCoins.text = currentCoins.ToString();
 	}
 
