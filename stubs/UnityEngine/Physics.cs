@@ -144,11 +144,13 @@ namespace UnityEngine
 		public void AddExplosionForce(float force, Vector3 explosionPosition, float radius) => AddExplosionForce(force, explosionPosition, radius, 0f, ForceMode.Force);
 		public void AddExplosionForce(float force, Vector3 explosionPosition, float radius, float upwardsModifier, ForceMode mode = ForceMode.Force)
 		{
-			Vector3 d = position - explosionPosition + Vector3.up * upwardsModifier;
-			float dist = d.magnitude;
+			// The radius and falloff are from the true centre; upwardsModifier only lowers the
+			// centre the direction is taken from, as the engine does.
+			float dist = Vector3.Distance(position, explosionPosition);
 			if (radius > 0 && dist > radius) return;
 			float falloff = radius > 0 ? 1f - dist / radius : 1f;
-			AddForce((dist > 0 ? d / dist : Vector3.up) * force * falloff, mode);
+			Vector3 d = position - explosionPosition + Vector3.up * upwardsModifier;
+			AddForce((d.magnitude > 0 ? d.normalized : Vector3.up) * force * falloff, mode);
 		}
 		public void MovePosition(Vector3 p) => position = p;
 		public void MoveRotation(Quaternion q) => rotation = q;
