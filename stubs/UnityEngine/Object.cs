@@ -170,11 +170,12 @@ namespace UnityEngine
 		public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 		public Component AddComponent(Type type)
 		{
-			Component c = (Component)Activator.CreateInstance(type, true);
-			Attach(c);
+			// The components it requires come first, as the engine adds them: they get messages before it.
 			foreach (RequireComponent r in type.GetCustomAttributes<RequireComponent>(true))
 				foreach (Type need in new[] { r.m_Type0, r.m_Type1 })
 					if (need != null && GetComponent(need) == null) AddComponent(need);
+			Component c = (Component)Activator.CreateInstance(type, true);
+			Attach(c);
 			Engine.Refresh(this, c);
 			return c;
 		}
