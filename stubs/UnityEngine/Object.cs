@@ -95,7 +95,10 @@ namespace UnityEngine
 				foreach (Component comp in go.components)
 					if (type.IsInstanceOfType(comp) && (!(comp is Behaviour b) || b.enabled)) found.Add(comp);
 			}
-			return found.ToArray();
+			// As the engine does, an array of the type asked for, so callers may cast it to T[].
+			var typed = (Object[])Array.CreateInstance(typeof(Object).IsAssignableFrom(type) ? type : typeof(Object), found.Count);
+			found.CopyTo(typed);
+			return typed;
 		}
 		// Assets included: here the host's registered resources as well as the scene.
 		public static Object[] FindObjectsOfTypeIncludingAssets(Type type)
