@@ -136,12 +136,14 @@ namespace UnityEngine
 				if (s.clip != null)
 					foreach (AnimationEvent e in s.clip.clipEvents)
 						if (e.time > before && e.time <= s.time || before == 0 && e.time == 0 && dt > 0) SendEvent(e);
-				if (s.time < s.length || s.length <= 0 || !s.playing) continue;
+				// A state at a negative speed runs backwards and reaches its end at time 0.
+				bool back = s.speed < 0;
+				if ((back ? s.time > 0 : s.time < s.length) || s.length <= 0 || !s.playing) continue;
 				switch (s.Wrap)
 				{
 					case WrapMode.Loop:
-					case WrapMode.PingPong: s.time %= s.length; break;
-					case WrapMode.ClampForever: s.time = s.length; break;
+					case WrapMode.PingPong: s.time = Mathf.Repeat(s.time, s.length); break;
+					case WrapMode.ClampForever: s.time = back ? 0 : s.length; break;
 					default: Halt(s); break;
 				}
 			}
