@@ -43,9 +43,8 @@ public class ScaleAssets : MonoBehaviour {
         while( percentile < 1 )
         {
             percentile = ( Time.timeSinceLevelLoad - startTime ) / scaleUpTime;
-            // Squares progress for an ease-in, for example halfway in time gives scale 0.25 when
-            // scaleUpTime is 1.
-            percentile *= ( percentile / scaleUpTime );
+            // Squares progress for an ease-in, for example halfway in time gives scale 0.25.
+            percentile *= percentile;
 
             foreach( GameObject g in scaleObjects )
             {
