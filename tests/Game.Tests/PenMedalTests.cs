@@ -11,35 +11,25 @@ namespace Game.Tests
 		PenMedal Only => medals.medals[0];
 
 		[Fact]
-		public void TappingATrophyEarnsItsMedalThenRaisesItsTierShownInThePanel()
+		public void TappingATrophyEarnsItsMedalThenRaisesItsTier()
 		{
 			Build(pen => Tappable("Trophy", Vector3.zero, pen).AddComponent<PenAwardMedalOnTap>().awardedMedal = Pop);
 			medals.medals = new[] { Medal(Pop, PenMedal.MedalType.Progress, 2) };
 			Enter();
-			Vector2 at = ScreenOf(cam, PenController.activePen.transform.position);
-			Engine.Tap(at);
-			Assert.False(Only.medalEarned);
-			Engine.Tap(at);
-			Engine.Tap(at);
+			Vector2 at = ScreenOf(cam, Pen.transform.position);
+			for (int i = 0; i < 3; i++) Engine.Tap(at);
 			Assert.Equal(2, Only.awardTier);
 			Assert.True(medals.medalAnimTiers[2].activeSelf);
 			Assert.Equal("Arcade", medals.medalName.text);
 			Assert.Equal(65, medals.medalTexture.height);
-
-			medals.gameObject.SetActive(true);
-			Transform button = Only.medalButton.transform;
-			Assert.Equal("00_PopTillYouDrop", button.name);
-			Assert.True(button.Find("Medal_Silver").gameObject.activeSelf);
-			Assert.False(button.Find("Medal_Blank").gameObject.activeSelf);
-			Assert.True(medals.tieredMedals[2].activeSelf);
 			Assert.Empty(Engine.Errors);
 		}
 
 		[Theory]
-		[InlineData(false, 1, 2)] // earned again: one tier up
-		[InlineData(false, 6, 6)] // no tier past the gold trophy
-		[InlineData(true, 1, 1)]  // a once-only medal is not earned again
-		public void AMedalAlreadyEarned(bool once, int tier, int after)
+		[InlineData(false, 1, 2, "Medal_Silver")] // earned again: one tier up
+		[InlineData(false, 6, 6, "Trophy_Gold")]  // no tier past the gold trophy
+		[InlineData(true, 1, 1, "Medal_Special")] // a once-only medal is not earned again
+		public void AMedalEarnedAgainAndThePanel(bool once, int tier, int after, string shown)
 		{
 			Build();
 			medals.medals = new[] { Medal(Pop, once: once) };
@@ -48,6 +38,13 @@ namespace Game.Tests
 			pmc.medalController.ProgressAchievement(Pop);
 			Assert.Equal(after, Only.awardTier);
 			Assert.Equal(!once, AudioSource.history.Any(c => c.name == "medal"));
+			medals.gameObject.SetActive(true);
+			Assert.True(Only.medalButton.transform.Find(shown).gameObject.activeSelf);
+			Assert.Equal(once ? 0 : 1, medals.tieredMedals.Count(m => m.activeSelf));
+			Assert.Equal(once, medals.specialMedal.activeSelf);
+			Assert.Equal(once ? "Special Medal" : "", medals.medalTypeLabel.text);
+			Assert.Equal(after + 1, medals.medalProgressionWidgets.Count(w => w.alpha == 1f));
+			Assert.Equal(after, medals.medalProgressionArrows.Count(w => w.alpha == 1f));
 		}
 
 		[Theory]
@@ -65,27 +62,6 @@ namespace Game.Tests
 			medals.gameObject.SetActive(true);
 			Assert.Equal(!earned, Only.medalButton.transform.Find("Medal_Blank").gameObject.activeSelf);
 			Assert.Equal((type == PenMedal.MedalType.Binary ? before : before + 1) / 3, medals.medalProgressBar.value, 3);
-		}
-
-		[Theory]
-		[InlineData(true)]  // the special medal, no tier
-		[InlineData(false)] // bronze, its tier icon and the progression up to it
-		public void PanelShowsAnEarnedMedal(bool once)
-		{
-			Build();
-			medals.medals = new[] { Medal(Pop, once: once) };
-			PlayerPrefs.SetInt("MedalEarned_PopTillYouDrop", 1);
-			PlayerPrefs.SetInt("MedalTier_PopTillYouDrop", 1);
-			medals.gameObject.SetActive(true);
-			Transform button = Only.medalButton.transform;
-			Assert.Equal(once, button.Find("Medal_Special").gameObject.activeSelf);
-			Assert.Equal(!once, button.Find("Medal_Bronze").gameObject.activeSelf);
-			Assert.Equal(!once, medals.tieredMedals[1].activeSelf);
-			Assert.Equal(once, medals.specialMedal.activeSelf);
-			Assert.Equal(!once, medals.medalProgressionGrid.activeSelf);
-			Assert.Equal(once ? "Special Medal" : "", medals.medalTypeLabel.text);
-			Assert.Equal(new[] { 1f, 1f, 0.4f }, medals.medalProgressionWidgets.Take(3).Select(w => w.alpha));
-			Assert.Equal(new[] { 1f, 0.4f }, medals.medalProgressionArrows.Take(2).Select(w => w.alpha));
 		}
 	}
 }

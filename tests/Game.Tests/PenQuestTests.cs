@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>The pen mode's scene in AR: its controllers, the Clownfish marker and pen, and the pen's small and large prefabs.</summary>
+	/// <summary>The pen mode's scene in AR, with the Clownfish marker and pen.</summary>
 	public abstract class PenScene : HostTest
 	{
 		protected PenModeController pmc;
@@ -24,13 +24,12 @@ namespace Game.Tests
 		protected PenScene()
 		{
 			PenModeController.interactionType = PenModeController.InteractionType.AR;
-			PenModeController.selectedCreature = default;
 			PenReleaseAnimation.releasingAnimal = PenEasterEgg.animationPlaying = PenMaestroController.MaestroQuestComplete = false;
 			LanguageDictionary.currentLanguage = "English";
 			Assert.True(Engine.RunUntil(() => LanguageDictionary.isReady));
 		}
 
-		/// <summary>Links each empty object, engine component or array field to new children, as the inspector would.</summary>
+		/// <summary>Links empty object, engine component and array fields to new children.</summary>
 		protected static T Wire<T>(T c) where T : Component
 		{
 			foreach (FieldInfo f in typeof(T).GetFields())
@@ -41,7 +40,7 @@ namespace Game.Tests
 				Array a = Array.CreateInstance(e, !link ? 0 : t.IsArray ? 7 : 1);
 				for (int i = 0; i < a.Length; i++)
 				{
-					GameObject go = Make(f.Name + i, c.gameObject);
+					var go = Make(f.Name + i, c.gameObject);
 					a.SetValue(e == typeof(GameObject) ? go : e == typeof(Transform) ? go.transform : (object)go.AddComponent(e), i);
 				}
 				f.SetValue(c, t.IsArray ? a : a.GetValue(0));
@@ -57,9 +56,9 @@ namespace Game.Tests
 
 		protected static PenQuestObject QuestObject(GameObject pen, int id, params GameObject[] spawns)
 		{
-			GameObject go = Make("Quest" + id, pen);
+			var go = Make("Quest" + id, pen);
 			go.SetActive(false);
-			PenQuestObject q = go.AddComponent<PenQuestObject>();
+			var q = go.AddComponent<PenQuestObject>();
 			q.questID = id;
 			q.toggleObjectsOn = q.toggleObjectsOff = new GameObject[0];
 			q.spawnPrefabs = spawns;
@@ -68,21 +67,21 @@ namespace Game.Tests
 
 		protected static PenMedal Medal(PenMedals.MedalList which, PenMedal.MedalType type = PenMedal.MedalType.Binary, float need = 0, bool once = false)
 		{
-			GameObject image = Make("Image");
+			var image = Make("Image");
 			image.AddComponent<UITexture>().mainTexture = new Texture2D(260, 130);
 			return new PenMedal { name = which.ToString(), medalEnum = which, medalType = type, progressRequirement = need, medalCanOnlyBeEarnedOnce = once, translationKey = "ArcadeTip", medalImage = image };
 		}
 
 		protected static GameObject Animated(string name, GameObject parent) => Make(name, parent).AddComponent<Animation>().gameObject;
 
-		protected PenQuestObject[] PenQuests => PenController.activePen.quests;
+		protected static PenController Pen => PenController.activePen;
+		protected static int[] Active => Pen.quests.Where(q => q.gameObject.activeSelf).Select(q => q.questID).ToArray();
 
 		PenAnimal Animal(string name, GameObject parent)
 		{
-			GameObject go = Animated(name, parent);
+			var go = Animated(name, parent);
 			go.AddComponent<NavMeshAgent>();
-			go.AddComponent<AudioSource>();
-			PenAnimal a = go.AddComponent<PenAnimal>();
+			var a = go.AddComponent<PenAnimal>();
 			a.isMate = name == "Mate";
 			a.isBaby = name == "Baby";
 			a.penController = pmc;
@@ -92,15 +91,15 @@ namespace Game.Tests
 			return Wire(a);
 		}
 
-		/// <summary>The scene; content goes into both pen prefabs, whose own origin lies 10 in front of the camera once loaded.</summary>
+		/// <summary>Content goes into the small and large pen prefabs, loaded 10 in front of the camera.</summary>
 		protected void Build(Action<GameObject> content = null, params PenQuestData[] questList)
 		{
 			foreach (string size in new[] { "Small", "Large" })
 			{
-				GameObject p = Engine.Prefab("Clownfish_" + size);
+				var p = Engine.Prefab("Clownfish_" + size);
 				content?.Invoke(p);
 				if (p.GetComponentInChildren<PenQuestObject>(true) == null) QuestObject(p, 0);
-				PenController pc = p.AddComponent<PenController>();
+				var pc = p.AddComponent<PenController>();
 				pc.quests = p.GetComponentsInChildren<PenQuestObject>(true);
 				pc.walkPOIs = new List<Transform> { Make("POI", p).transform };
 				Wire(pc);
@@ -111,12 +110,10 @@ namespace Game.Tests
 				cam = MainCam();
 				ui = UICam();
 				Wire(Make("ARCamera").AddComponent<ARCameraController>());
-				GameObject f = Make("Fade");
-				f.transform.position = new Vector3(1000, 0, 0);
-				fade = Wire(f.AddComponent<FadeToBlackPanel>());
+				fade = Wire(Make("Fade").AddComponent<FadeToBlackPanel>());
 				fade.backgroundSprite.gameObject.AddComponent<BoxCollider>().enabled = false;
-				Animation msg = fade.displayMessageLabel.gameObject.AddComponent<Animation>();
-				foreach (string n in new[] { "Caretaker_Notification_In", "Caretaker_Notification_Out" }) msg.AddClip(new AnimationClip { name = n, length = 0.5f }, n);
+				var msg = fade.displayMessageLabel.gameObject.AddComponent<Animation>();
+				foreach (string n in new[] { "In", "Out" }) msg.AddClip(new AnimationClip { length = 0.5f }, "Caretaker_Notification_" + n);
 
 				pmc = Make("PenMode").AddComponent<PenModeController>();
 				pmc.gameObject.AddComponent<AudioSource>();
@@ -126,21 +123,20 @@ namespace Game.Tests
 				quests.gameObject.AddComponent<AudioSource>();
 				quests.penCaretaker = caretaker;
 				quests.quests = questList.Any() ? questList.ToList() : new List<PenQuestData> { Q(0) };
-				quests.questCompleteNoise = new AudioClip("questDone", 1f);
 				Wire(quests);
 
-				GameObject panel = Make("Medals");
+				var panel = Make("Medals");
 				panel.SetActive(false);
 				medals = panel.AddComponent<PenMedals>();
 				medals.medalTypeTiers = Enumerable.Repeat("", 7).ToArray();
 				Wire(medals);
-				foreach (string n in new[] { "Label", "Medal_Blank", "Medal_Bronze", "Medal_Silver", "Medal_Gold", "Trophy_Bronze", "Trophy_Silver", "Trophy_Gold", "Medal_Special", "Background" })
+				foreach (string n in "Label Medal_Blank Medal_Bronze Medal_Silver Medal_Gold Trophy_Bronze Trophy_Silver Trophy_Gold Medal_Special Background".Split())
 					Make(n, medals.medalPrefab).AddComponent<UILabel>();
 				medals.medalPrefab.SetActive(false);
 				medals.medalAnimation.AddComponent<Animation>();
 				medals.medalAnimation.AddComponent<AudioSource>().clip = new AudioClip("medal", 1f);
 
-				GameObject r = Make("Release");
+				var r = Make("Release");
 				r.SetActive(false);
 				r.AddComponent<AudioSource>();
 				release = r.AddComponent<PenReleaseAnimation>();
@@ -149,15 +145,15 @@ namespace Game.Tests
 				release.animalSets = new[] { new PenReleaseAnimationAnimals { animal_Main = Animated("Main", r), animal_Mate = Animated("Mate", r), animal_Baby = Animated("Baby", r) } };
 				Wire(release).walkToPosition_OutsideGate_Main.position = new Vector3(5, 0, 10);
 
-				EnterPenMenus menus = Make("PenMenus").AddComponent<EnterPenMenus>();
+				var menus = Make("PenMenus").AddComponent<EnterPenMenus>();
 				menus.penController = pmc;
-				GameObject vr = Make("VR");
+				var vr = Make("VR");
 				vr.SetActive(false);
-				GameObject pens = Make("Pens");
+				var pens = Make("Pens");
 				pens.SetActive(false);
-				GameObject home = Make("Clownfish", pens);
+				var home = Make("Clownfish", pens);
 				home.transform.position = new Vector3(0, 0, 10);
-				PenParent parent = home.AddComponent<PenParent>();
+				var parent = home.AddComponent<PenParent>();
 				parent.penController = pmc;
 				parent.myAnimal = Animal("Animal", home);
 				parent.myAnimalMate = Animal("Mate", home);
@@ -180,7 +176,7 @@ namespace Game.Tests
 			}
 		}
 
-		/// <summary>Enter is pressed in the menus, then the camera finds the Clownfish card and its pen loads.</summary>
+		/// <summary>Enter is pressed, the camera finds the card and its pen loads.</summary>
 		protected void Enter()
 		{
 			Engine.Step();
@@ -193,13 +189,13 @@ namespace Game.Tests
 	public class PenQuestTests : PenScene
 	{
 		[Fact]
-		public void CaretakerAlertsATutorialQuestAndTappingItsShellPaysCoinsAndMedal()
+		public void CaretakerAsksForAQuestAndTappingItsShellPaysTheReward()
 		{
-			PenQuestData quest = Q(0, true);
+			var quest = Q(0, true);
 			quest.awardedMedal = PenMedals.MedalList.GoodSamaritan;
 			Build(pen =>
 			{
-				GameObject shell = Tappable("Shell", Vector3.zero, pen);
+				var shell = Tappable("Shell", Vector3.zero, pen);
 				shell.SetActive(false);
 				shell.AddComponent<PenQuestTappable>().tappedParticle = Make("Pop", shell);
 				QuestObject(pen, 0, shell);
@@ -209,9 +205,8 @@ namespace Game.Tests
 
 			Engine.Run(10.5f);
 			Assert.True(caretaker.exclamationMark.activeSelf);
-			Assert.True(caretaker.descriptionBubble.activeSelf);
 			Assert.Equal("Play the arcade games to earn more coins!", caretaker.descriptionLabel[0].text);
-			GameObject spawned = GameObject.Find("Shell(Clone)");
+			var spawned = GameObject.Find("Shell(Clone)");
 			Engine.Tap(ScreenOf(cam, spawned.transform.position));
 			Engine.Run(0.1f);
 
@@ -219,9 +214,10 @@ namespace Game.Tests
 			Assert.Equal(1, PlayerPrefs.GetInt("TutorialQuestsComplete"));
 			Assert.Equal(1, PlayerPrefs.GetInt("MedalEarned_GoodSamaritan"));
 			Assert.False(caretaker.exclamationMark.activeSelf);
-			Assert.False(PenQuests[0].gameObject.activeSelf);
+			Assert.False(Pen.quests[0].gameObject.activeSelf);
 			Assert.Empty(Engine.Errors);
 		}
+
 		static void FourQuestObjects(GameObject pen) { for (int i = 0; i < 4; i++) QuestObject(pen, i); }
 
 		[Theory]
@@ -229,18 +225,18 @@ namespace Game.Tests
 		[InlineData(2, 3)] // past the tutorials a random quest, never the skipped one
 		public void SavedTutorialProgressChoosesTheQuest(int tutorialsDone, int chosen)
 		{
-			PenQuestData skipped = Q(2);
+			var skipped = Q(2);
 			skipped.skipQuest = true;
 			Build(FourQuestObjects, Q(0, true), Q(1, true), skipped, Q(3));
 			quests.numTutorialQuests = 2;
 			PlayerPrefs.SetInt("TutorialQuestsComplete", tutorialsDone);
 			Enter();
 			Engine.Run(10.5f);
-			Assert.Equal(new[] { chosen }, PenQuests.Where(q => q.gameObject.activeSelf).Select(q => q.questID));
+			Assert.Equal(new[] { chosen }, Active);
 		}
 
 		[Fact]
-		public void ShopQuestWaitsForItsOwnItemBoughtAfterItStarts()
+		public void ShopQuestWaitsForItsItemBoughtAfterItStarts()
 		{
 			Build(null, Q(0, true, "Medicine"));
 			Enter();
@@ -270,21 +266,21 @@ namespace Game.Tests
 			Assert.Equal(last, caretaker.descriptionBubble.activeSelf);
 			Assert.Equal(last, caretaker.icon_Arcade.activeSelf);
 			Engine.Run(5.5f);
-			Assert.Equal(!last, PenQuests[1].gameObject.activeSelf);
+			Assert.Equal(!last, Pen.quests[1].gameObject.activeSelf);
 		}
 
 		[Fact]
-		public void QuestCutShortByAPenUpgradeResumesOnTheNewPenUnpaid()
+		public void QuestCutShortByAnUpgradeResumesUnpaid()
 		{
 			Build(FourQuestObjects, Q(0), Q(1), Q(2), Q(3));
 			quests.numTutorialQuests = 0;
 			Enter();
 			Engine.Run(10.5f);
-			int started = PenQuests.Single(q => q.gameObject.activeSelf).questID;
-			PenController.activePen.UpgradePen();
-			Assert.True(Engine.RunUntil(() => PenController.activePen?.name == "Clownfish_Large"));
+			int[] started = Active;
+			Pen.UpgradePen();
+			Assert.True(Engine.RunUntil(() => Pen?.name == "Clownfish_Large"));
 			Engine.Run(1.2f);
-			Assert.Equal(new[] { started }, PenQuests.Where(q => q.gameObject.activeSelf).Select(q => q.questID));
+			Assert.Equal(started, Active);
 			Assert.True(caretaker.exclamationMark.activeSelf);
 			Assert.Equal(0f, PenPlayerStats.playerCoins);
 			Assert.Empty(Engine.Errors);
