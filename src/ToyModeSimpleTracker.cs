@@ -7,7 +7,7 @@ using Vuforia;
 /// </summary>
 public class ToyModeSimpleTracker : MonoBehaviour, ITrackableEventHandler {
 
-	private bool isTracking;
+	protected bool isTracking;
 
 	void Start () {
 		// Children stay hidden until the target is first found.
@@ -44,7 +44,7 @@ public class ToyModeSimpleTracker : MonoBehaviour, ITrackableEventHandler {
 	/// <summary>
 	/// Also sent by ToySceneController when the x-ray toggles change.
 	/// </summary>
-	public void UpdateTracking () {
+	public virtual void UpdateTracking () {
 		foreach (Transform child in transform) {
 			child.gameObject.SetActive(isTracking);
 		}
