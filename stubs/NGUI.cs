@@ -30,13 +30,11 @@ public class UIWidget : MonoBehaviour
 	public int width { get; set; } = 100;
 	public int height { get; set; } = 100;
 	public int depth { get; set; }
-	public void MarkAsChanged() { }
 }
 
 public class UILabel : UIWidget
 {
 	public string text { get; set; } = string.Empty;
-	public int fontSize { get; set; } = 16;
 }
 
 public class UISprite : UIWidget
@@ -59,7 +57,6 @@ public class UIPanel : MonoBehaviour
 public class UIRoot : MonoBehaviour
 {
 	public int activeHeight { get; set; } = 720;
-	public int manualHeight { get; set; } = 720;
 }
 
 public class UIGrid : MonoBehaviour
@@ -190,7 +187,6 @@ public class UICamera : MonoBehaviour
 			return ui != null ? ui.GetComponent<Camera>() : null;
 		}
 	}
-	public static GameObject hoveredObject;
 }
 
 /// <summary>The frame loop's part of NGUI: a tap over the same collider becomes OnClick.</summary>
@@ -204,7 +200,6 @@ static class NGUIHost
 		UIButton.current = null;
 		UIToggle.current = null;
 		UIProgressBar.current = null;
-		UICamera.hoveredObject = null;
 	}
 
 	static GameObject HitUnderMouse()

@@ -18,13 +18,11 @@ namespace Vuforia
 
 		readonly List<ITrackableEventHandler> handlers = new List<ITrackableEventHandler>();
 		public Status CurrentStatus { get; private set; } = Status.NOT_FOUND;
-		public string TrackableName => name;
 
 		public void RegisterTrackableEventHandler(ITrackableEventHandler handler)
 		{
 			if (!handlers.Contains(handler)) handlers.Add(handler);
 		}
-		public bool UnregisterTrackableEventHandler(ITrackableEventHandler handler) => handlers.Remove(handler);
 
 		/// <summary>Host side: the camera now sees the target this way; the registered handlers are told.</summary>
 		public void SetStatus(Status status)
@@ -35,8 +33,6 @@ namespace Vuforia
 				if (!(h is Object o) || o) Engine.Guard(() => h.OnTrackableStateChanged(before, status));
 		}
 	}
-
-	public class ImageTargetBehaviour : TrackableBehaviour { }
 
 	public class CameraDevice
 	{

@@ -11,7 +11,6 @@ namespace UnityEngine
 	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
 	public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
 	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
-	public enum AnimationBlendMode { Blend, Additive }
 
 	public sealed class AnimationEvent
 	{
@@ -28,9 +27,7 @@ namespace UnityEngine
 		internal readonly List<AnimationEvent> clipEvents = new List<AnimationEvent>();
 		/// <summary>The clip's length in seconds; the host sets it, as the clip's curves would.</summary>
 		public float length { get; set; } = 1f;
-		public float frameRate { get; set; } = 30f;
 		public WrapMode wrapMode { get; set; }
-		public bool legacy { get; set; } = true;
 		public AnimationEvent[] events => clipEvents.ToArray();
 		public void AddEvent(AnimationEvent e) => clipEvents.Add(e);
 	}
@@ -47,10 +44,8 @@ namespace UnityEngine
 		public int layer { get; set; }
 		public bool enabled { get => playing; set => playing = value; }
 		public WrapMode wrapMode { get; set; }
-		public AnimationBlendMode blendMode { get; set; }
 		public float length => clip != null ? clip.length : 0f;
 		public float normalizedTime { get => length > 0 ? time / length : 0f; set => time = value * length; }
-		public float normalizedSpeed { get => length > 0 ? speed / length : 0f; set => speed = value * length; }
 		internal WrapMode Wrap => wrapMode != WrapMode.Default ? wrapMode : owner.wrapMode != WrapMode.Default ? owner.wrapMode : WrapMode.Once;
 	}
 
@@ -61,11 +56,9 @@ namespace UnityEngine
 		public AnimationClip clip { get; set; }
 		public bool playAutomatically { get; set; } = true;
 		public WrapMode wrapMode { get; set; }
-		public bool animatePhysics { get; set; }
 
 		public AnimationState this[string name] => states.FirstOrDefault(s => s.name == name);
 		public IEnumerator GetEnumerator() => states.ToList().GetEnumerator();
-		public int GetClipCount() => states.Count;
 		public AnimationClip GetClip(string name) => this[name]?.clip;
 
 		public void AddClip(AnimationClip clip, string newName)
@@ -80,7 +73,6 @@ namespace UnityEngine
 		public bool IsPlaying(string name) => this[name]?.playing == true;
 
 		public bool Play() => clip != null && Play(states.FirstOrDefault(s => s.clip == clip)?.name ?? clip.name);
-		public bool Play(PlayMode mode) => Play();
 		public bool Play(string name) => Play(name, PlayMode.StopSameLayer);
 		public bool Play(string name, PlayMode mode)
 		{
@@ -99,7 +91,6 @@ namespace UnityEngine
 		public void CrossFade(string name) => Play(name);
 		public void CrossFade(string name, float fadeLength) => Play(name);
 		public void CrossFade(string name, float fadeLength, PlayMode mode) => Play(name, mode);
-		public void Blend(string name, float targetWeight = 1f, float fadeLength = 0.3f) { if (this[name] != null) this[name].playing = true; }
 
 		public AnimationState PlayQueued(string name) => PlayQueued(name, QueueMode.CompleteOthers);
 		public AnimationState PlayQueued(string name, QueueMode queue, PlayMode mode = PlayMode.StopSameLayer)
@@ -116,9 +107,6 @@ namespace UnityEngine
 
 		public void Stop() { foreach (AnimationState s in states) Halt(s); queue.Clear(); }
 		public void Stop(string name) { if (this[name] != null) Halt(this[name]); }
-		public void Rewind() { foreach (AnimationState s in states) s.time = 0; }
-		public void Rewind(string name) { if (this[name] != null) this[name].time = 0; }
-		public void Sample() { }
 		static void Halt(AnimationState s) { s.playing = false; s.time = 0; }
 
 		internal override void EngineEnable(bool enabled)
@@ -190,7 +178,6 @@ namespace UnityEngine
 	public class AnimationCurve
 	{
 		public Keyframe[] keys;
-		public WrapMode preWrapMode, postWrapMode;
 		public AnimationCurve(params Keyframe[] keys) { this.keys = keys ?? new Keyframe[0]; }
 		public int length => keys.Length;
 		public static AnimationCurve Linear(float t0, float v0, float t1, float v1)
@@ -198,7 +185,6 @@ namespace UnityEngine
 			float slope = t1 != t0 ? (v1 - v0) / (t1 - t0) : 0;
 			return new AnimationCurve(new Keyframe(t0, v0, 0, slope), new Keyframe(t1, v1, slope, 0));
 		}
-		public static AnimationCurve EaseInOut(float t0, float v0, float t1, float v1) => new AnimationCurve(new Keyframe(t0, v0), new Keyframe(t1, v1));
 
 		/// <summary>Cubic Hermite between the keys, using their tangents; clamped outside them.</summary>
 		public float Evaluate(float t)
@@ -221,11 +207,6 @@ namespace UnityEngine
 		/// <summary>Host side: a clip of the given name and length in seconds.</summary>
 		public AudioClip(string name, float length) { this.name = name; this.length = length; }
 		public float length { get; }
-		public int frequency => 44100;
-		public int samples => (int)(length * frequency);
-		public int channels => 1;
-		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
-			=> new AudioClip(name, (float)lengthSamples / frequency);
 	}
 
 	public class AudioSource : Behaviour
@@ -238,7 +219,6 @@ namespace UnityEngine
 		public float volume { get; set; } = 1f;
 		public float pitch { get; set; } = 1f;
 		public bool loop { get; set; }
-		public bool mute { get; set; }
 		public bool playOnAwake { get; set; } = true;
 		public float spatialBlend { get; set; }
 		public float time { get; set; }
@@ -252,7 +232,6 @@ namespace UnityEngine
 			history.Add(clip);
 		}
 		public void Play(ulong delay) => Play();
-		public void PlayDelayed(float delay) => Play();
 		public void Stop() { mainPlaying = false; time = 0; oneShots.Clear(); }
 		public void Pause() => mainPlaying = false;
 		public void UnPause() => mainPlaying = clip != null;
@@ -262,17 +241,6 @@ namespace UnityEngine
 			if (clip == null) return;
 			oneShots.Add((clip, clip.length));
 			history.Add(clip);
-		}
-		public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume = 1f)
-		{
-			if (clip == null) return;
-			var go = new GameObject("One shot audio");
-			go.transform.position = position;
-			AudioSource source = go.AddComponent<AudioSource>();
-			source.clip = clip;
-			source.volume = volume;
-			source.Play();
-			Destroy(go, clip.length);
 		}
 
 		internal override void EngineEnable(bool enabled)
@@ -292,11 +260,6 @@ namespace UnityEngine
 		internal override void CopyFrom(Component source) => oneShots = new List<(AudioClip, float)>();
 	}
 
-	public class AudioListener : Behaviour
-	{
-		public static float volume { get; set; } = 1f;
-		public static bool pause { get; set; }
-	}
 }
 
 namespace UnityEngine.AI
@@ -312,16 +275,11 @@ namespace UnityEngine.AI
 		public float angularSpeed { get; set; } = 120f;
 		public float acceleration { get; set; } = 8f;
 		public float stoppingDistance { get; set; }
-		public bool updateRotation { get; set; } = true;
-		public bool updatePosition { get; set; } = true;
 		public bool isStopped { get; set; }
-		public bool isOnNavMesh => true;
-		public bool pathPending => false;
 		public Vector3 velocity { get; set; }
 		public NavMeshPathStatus pathStatus => NavMeshPathStatus.PathComplete;
 		public Vector3 destination { get => hasPath ? target : transform.position; set => SetDestination(value); }
 		public float remainingDistance => hasPath ? Vector3.Distance(transform.position, target) : 0f;
-		public Vector3 nextPosition { get => transform.position; set => transform.position = value; }
 
 		public bool SetDestination(Vector3 target)
 		{
@@ -329,21 +287,19 @@ namespace UnityEngine.AI
 			hasPath = true;
 			return true;
 		}
-		public void ResetPath() => hasPath = false;
 		public void Stop() => isStopped = true;
-		public void Resume() => isStopped = false;
 		public bool Warp(Vector3 position) { transform.position = position; hasPath = false; return true; }
 		public void Move(Vector3 offset) => transform.position += offset;
 
 		internal override void EngineUpdate(float dt)
 		{
-			if (!hasPath || isStopped || !updatePosition) { velocity = Vector3.zero; return; }
+			if (!hasPath || isStopped) { velocity = Vector3.zero; return; }
 			Vector3 to = target - transform.position;
 			if (to.magnitude <= Mathf.Max(stoppingDistance, 1e-3f)) { velocity = Vector3.zero; return; }
 			Vector3 step = Vector3.MoveTowards(transform.position, target, speed * dt) - transform.position;
 			velocity = step / Mathf.Max(dt, 1e-6f);
 			transform.position += step;
-			if (updateRotation && new Vector3(to.x, 0, to.z).sqrMagnitude > 1e-6f)
+			if (new Vector3(to.x, 0, to.z).sqrMagnitude > 1e-6f)
 				transform.rotation = Quaternion.RotateTowards(transform.rotation, Quaternion.LookRotation(new Vector3(to.x, 0, to.z)), angularSpeed * dt);
 		}
 	}

@@ -168,7 +168,6 @@ namespace UnityEngine
 				if (!c.destroyed && (!(c is Behaviour b) || b.enabled)) Guard(() => c.EngineUpdate(Time.deltaTime));
 			foreach (Behaviour b in Live().Where(b => b.started)) Call(b, "LateUpdate");
 
-			ResumeCoroutines(Coroutine.Phase.EndOfFrame);
 			EndOfFrame();
 		}
 
@@ -262,7 +261,7 @@ namespace UnityEngine
 			{
 				string level = pendingLevel;
 				pendingLevel = null;
-				foreach (GameObject go in SceneObjects().Where(g => g.transform.parent == null && !g.keepOnLoad)) DestroyNow(go);
+				foreach (GameObject go in SceneObjects().Where(g => g.transform.parent == null)) DestroyNow(go);
 				Application.loadedLevelName = level;
 				Time.levelLoadTime = Time.time;
 				Debug.Log("Loaded level " + level);
@@ -307,7 +306,6 @@ namespace UnityEngine
 		public static float deltaTime { get; private set; }
 		public static float unscaledDeltaTime { get; private set; }
 		public static float time { get; private set; }
-		public static float unscaledTime => realtimeSinceStartup;
 		public static float realtimeSinceStartup { get; private set; }
 		public static float timeSinceLevelLoad => time - levelLoadTime;
 		public static float fixedDeltaTime { get; set; } = 0.02f;

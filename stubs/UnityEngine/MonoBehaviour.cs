@@ -10,7 +10,6 @@ namespace UnityEngine
 	public class MonoBehaviour : Behaviour
 	{
 		internal readonly List<Coroutine> routines = new List<Coroutine>();
-		public bool useGUILayout { get; set; }
 
 		public static void print(object message) => Debug.Log(message);
 
@@ -57,31 +56,11 @@ namespace UnityEngine
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
 	public class WaitForFixedUpdate : YieldInstruction { }
-	public class WaitForEndOfFrame : YieldInstruction { }
-	public abstract class CustomYieldInstruction : IEnumerator
-	{
-		public abstract bool keepWaiting { get; }
-		public object Current => null;
-		public bool MoveNext() => keepWaiting;
-		public void Reset() { }
-	}
-	public class WaitForSecondsRealtime : CustomYieldInstruction
-	{
-		readonly float until;
-		public WaitForSecondsRealtime(float time) { until = Time.realtimeSinceStartup + time; }
-		public override bool keepWaiting => Time.realtimeSinceStartup < until;
-	}
-	public sealed class WaitUntil : CustomYieldInstruction
-	{
-		readonly Func<bool> predicate;
-		public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-		public override bool keepWaiting => !predicate();
-	}
 
 	/// <summary>A running coroutine: a stack of nested routines and what the innermost waits for.</summary>
 	public sealed class Coroutine : YieldInstruction
 	{
-		internal enum Phase { Update, Fixed, EndOfFrame }
+		internal enum Phase { Update, Fixed }
 		internal readonly MonoBehaviour owner;
 		internal readonly IEnumerator root;
 		internal readonly string methodName;
@@ -111,10 +90,8 @@ namespace UnityEngine
 			switch (waitFor)
 			{
 				case WaitForFixedUpdate _: return phase == Phase.Fixed && Time.frameCount > yieldFrame;
-				case WaitForEndOfFrame _: return phase == Phase.EndOfFrame;
 				case WaitForSeconds _: return phase == Phase.Update && Time.time >= resumeTime && Time.frameCount > yieldFrame;
 				case Coroutine c: return phase == Phase.Update && c.done;
-				case CustomYieldInstruction y: return phase == Phase.Update && !y.keepWaiting;
 				case AsyncOperation a: return phase == Phase.Update && a.isDone;
 				case WWW w: return phase == Phase.Update && w.isDone;
 				default: return phase == Phase.Update && Time.frameCount > yieldFrame;
@@ -137,7 +114,7 @@ namespace UnityEngine
 					continue;
 				}
 				object current = top.Current;
-				if (current is IEnumerator nested && !(current is CustomYieldInstruction))
+				if (current is IEnumerator nested)
 				{
 					stack.Push(nested);
 					continue;

@@ -17,7 +17,6 @@ namespace UnityEngine
 		string objectName = string.Empty;
 
 		public virtual string name { get => objectName; set => objectName = value ?? string.Empty; }
-		public int GetInstanceID() => id;
 		internal Object ShallowCopy() { var copy = (Object)MemberwiseClone(); copy.id = ++nextId; return copy; }
 		public override string ToString() => name;
 		public override bool Equals(object o) => ReferenceEquals(this, o);
@@ -37,16 +36,6 @@ namespace UnityEngine
 		{
 			if (IsNull(obj)) return;
 			Engine.ScheduleDestroy(obj, t);
-		}
-		public static void DestroyImmediate(Object obj)
-		{
-			if (IsNull(obj)) return;
-			Engine.DestroyNow(obj);
-		}
-		public static void DontDestroyOnLoad(Object obj)
-		{
-			GameObject go = obj as GameObject ?? (obj as Component)?.gameObject;
-			if (go != null) go.transform.root.gameObject.keepOnLoad = true;
 		}
 
 		public static Object Instantiate(Object original) => Clone(original, null);
@@ -115,14 +104,12 @@ namespace UnityEngine
 	}
 
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-	public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
 
 	public sealed class GameObject : Object
 	{
 		internal readonly List<Component> components = new List<Component>();
 		internal bool selfActive = true;
 		internal bool isAsset;
-		internal bool keepOnLoad;
 		readonly Transform mTransform;
 
 		public GameObject() : this("New Game Object") { }
@@ -155,7 +142,6 @@ namespace UnityEngine
 				return true;
 			}
 		}
-		public bool CompareTag(string t) => tag == t;
 
 		public void SetActive(bool value)
 		{
@@ -215,13 +201,6 @@ namespace UnityEngine
 			}
 			return default(T);
 		}
-		public T[] GetComponentsInParent<T>(bool includeInactive = false)
-		{
-			var found = new List<T>();
-			for (Transform t = mTransform; t != null; t = t.parent)
-				if (includeInactive || t.gameObject.activeInHierarchy) found.AddRange(t.gameObject.GetComponents<T>());
-			return found.ToArray();
-		}
 
 		public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
 		public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
@@ -231,22 +210,6 @@ namespace UnityEngine
 			bool received = activeInHierarchy && Messages.Send(this, methodName, value);
 			if (!received && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
-		}
-		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			bool received = false;
-			for (Transform t = mTransform; t != null; t = t.parent)
-				received |= t.gameObject.activeInHierarchy && Messages.Send(t.gameObject, methodName, value);
-			if (!received && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("SendMessage " + methodName + " has no receiver!");
-		}
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			bool received = false;
-			foreach (Transform t in mTransform.SelfAndDescendants())
-				received |= t.gameObject.activeInHierarchy && Messages.Send(t.gameObject, methodName, value);
-			if (!received && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
 		}
 
 		public static GameObject Find(string name)
@@ -263,20 +226,8 @@ namespace UnityEngine
 			}
 			return Engine.SceneObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
 		}
-		public static GameObject FindWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
-		public static GameObject FindGameObjectWithTag(string tag) => FindWithTag(tag);
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-			=> Engine.SceneObjects().Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
+		public static GameObject FindWithTag(string tag) => Engine.SceneObjects().FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
 
-		public static GameObject CreatePrimitive(PrimitiveType type)
-		{
-			var go = new GameObject(type.ToString());
-			go.AddComponent<MeshFilter>();
-			go.AddComponent<MeshRenderer>();
-			if (type == PrimitiveType.Sphere) go.AddComponent<SphereCollider>();
-			else go.AddComponent<BoxCollider>();
-			return go;
-		}
 	}
 
 	public class Component : Object
@@ -287,7 +238,6 @@ namespace UnityEngine
 		public Transform transform => go?.transform;
 		public string tag { get => go.tag; set => go.tag = value; }
 		public override string name { get => go != null ? go.name : base.name; set { if (go != null) go.name = value; else base.name = value; } }
-		public bool CompareTag(string t) => go.tag == t;
 
 		public T GetComponent<T>() => go.GetComponent<T>();
 		public Component GetComponent(Type type) => go.GetComponent(type);
@@ -298,17 +248,11 @@ namespace UnityEngine
 		public T[] GetComponentsInChildren<T>() => go.GetComponentsInChildren<T>();
 		public T[] GetComponentsInChildren<T>(bool includeInactive) => go.GetComponentsInChildren<T>(includeInactive);
 		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => go.GetComponentsInChildren(type, includeInactive);
-		public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
-		public T[] GetComponentsInParent<T>(bool includeInactive = false) => go.GetComponentsInParent<T>(includeInactive);
 
 		public void SendMessage(string methodName) => go.SendMessage(methodName);
 		public void SendMessage(string methodName, object value) => go.SendMessage(methodName, value);
 		public void SendMessage(string methodName, SendMessageOptions options) => go.SendMessage(methodName, options);
 		public void SendMessage(string methodName, object value, SendMessageOptions options) => go.SendMessage(methodName, value, options);
-		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-			=> go.SendMessageUpwards(methodName, value, options);
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-			=> go.BroadcastMessage(methodName, value, options);
 
 		// Copies the component's state into a fresh copy (Cloner maps references afterwards).
 		internal virtual void CopyFrom(Component source) { }
@@ -332,7 +276,6 @@ namespace UnityEngine
 			}
 		}
 		internal void SetEnabledSilently(bool value) => mEnabled = value;
-		public bool isActiveAndEnabled => mEnabled && go != null && go.activeInHierarchy;
 	}
 
 	/// <summary>Finds and calls the engine's messages (Awake, Update, OnClick, ...) by name.</summary>

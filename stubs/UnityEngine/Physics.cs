@@ -12,9 +12,6 @@ namespace UnityEngine
 	{
 		public PhysicMaterial() { }
 		public PhysicMaterial(string name) { this.name = name; }
-		public float bounciness { get; set; }
-		public float dynamicFriction { get; set; } = 0.6f;
-		public float staticFriction { get; set; } = 0.6f;
 	}
 
 	public class Collider : Component
@@ -24,7 +21,7 @@ namespace UnityEngine
 		public bool isTrigger { get; set; }
 		public PhysicMaterial sharedMaterial { get; set; }
 		public PhysicMaterial material { get => sharedMaterial; set => sharedMaterial = value; }
-		public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>();
+		public Rigidbody attachedRigidbody => gameObject.GetComponentInParent<Rigidbody>();
 		// The collider's box in its object's space.
 		internal virtual Vector3 BoxCenter => Vector3.zero;
 		internal virtual Vector3 BoxSize => Vector3.one;
@@ -42,7 +39,6 @@ namespace UnityEngine
 			}
 			return new Bounds((min + max) / 2f, max - min);
 		}
-		public Bounds bounds => WorldBounds();
 
 		/// <summary>Slab test of the ray against the box, in the object's space; the distance is in world units.</summary>
 		internal bool Intersect(Ray ray, out float distance, out Vector3 normal)
@@ -94,18 +90,15 @@ namespace UnityEngine
 		internal override Vector3 BoxSize => Vector3.one * radius * 2f;
 		internal override void CopyFrom(Component source) { var b = (SphereCollider)source; center = b.center; radius = b.radius; isTrigger = b.isTrigger; }
 	}
-	public class CapsuleCollider : Collider { }
 	public class MeshCollider : Collider { public bool convex { get; set; } }
 
 	public struct Bounds
 	{
 		public Vector3 center, size;
 		public Bounds(Vector3 center, Vector3 size) { this.center = center; this.size = size; }
-		public Vector3 extents => size / 2f;
-		public Vector3 min => center - extents;
-		public Vector3 max => center + extents;
+		public Vector3 min => center - size / 2f;
+		public Vector3 max => center + size / 2f;
 		public bool Intersects(Bounds b) => min.x <= b.max.x && max.x >= b.min.x && min.y <= b.max.y && max.y >= b.min.y && min.z <= b.max.z && max.z >= b.min.z;
-		public bool Contains(Vector3 p) => p.x >= min.x && p.x <= max.x && p.y >= min.y && p.y <= max.y && p.z >= min.z && p.z <= max.z;
 	}
 
 	public struct RaycastHit
@@ -152,9 +145,6 @@ namespace UnityEngine
 			Vector3 d = position - explosionPosition + Vector3.up * upwardsModifier;
 			AddForce((d.magnitude > 0 ? d.normalized : Vector3.up) * force * falloff, mode);
 		}
-		public void MovePosition(Vector3 p) => position = p;
-		public void MoveRotation(Quaternion q) => rotation = q;
-		public void Sleep() { velocity = Vector3.zero; angularVelocity = Vector3.zero; }
 		public void WakeUp() { }
 		internal override void CopyFrom(Component source)
 		{

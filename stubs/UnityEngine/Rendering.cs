@@ -17,20 +17,13 @@ namespace UnityEngine
 		public float fieldOfView { get; set; } = 60f;
 		public bool orthographic { get; set; }
 		public float orthographicSize { get; set; } = 5f;
-		public float nearClipPlane { get; set; } = 0.3f;
-		public float farClipPlane { get; set; } = 1000f;
 		public float depth { get; set; }
-		public int cullingMask { get; set; } = -1;
 		public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
-		public Color backgroundColor { get; set; }
 		public float aspect => Screen.height > 0 ? (float)Screen.width / Screen.height : 1f;
-		public int pixelWidth => Screen.width;
-		public int pixelHeight => Screen.height;
 
 		public static Camera main => Engine.SceneObjects().Where(g => g.tag == "MainCamera" && g.activeInHierarchy)
 			.Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null && c.enabled);
 		public static Camera current => main;
-		public static Camera[] allCameras => Object.FindObjectsOfType<Camera>();
 
 		// The point on the plane at the given distance in front of the camera, in camera space.
 		Vector3 CameraSpace(Vector3 screen, float distance)
@@ -51,9 +44,6 @@ namespace UnityEngine
 			float halfH = orthographic ? orthographicSize : Mathf.Max(local.z, 1e-6f) * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
 			return new Vector3((local.x / (halfH * aspect) + 1f) * 0.5f * Screen.width, (local.y / halfH + 1f) * 0.5f * Screen.height, local.z);
 		}
-		public Vector3 ViewportToWorldPoint(Vector3 p) => ScreenToWorldPoint(new Vector3(p.x * Screen.width, p.y * Screen.height, p.z));
-		public Vector3 WorldToViewportPoint(Vector3 p) { Vector3 s = WorldToScreenPoint(p); return new Vector3(s.x / Screen.width, s.y / Screen.height, s.z); }
-		public Ray ViewportPointToRay(Vector3 p) => ScreenPointToRay(new Vector3(p.x * Screen.width, p.y * Screen.height, 0));
 	}
 
 	public class Shader : Object
@@ -77,9 +67,7 @@ namespace UnityEngine
 		public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
 		public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
 		public Vector2 mainTextureOffset { get => Get("_MainTex_ST_offset", Vector2.zero); set => properties["_MainTex_ST_offset"] = value; }
-		public Vector2 mainTextureScale { get => Get("_MainTex_ST_scale", Vector2.one); set => properties["_MainTex_ST_scale"] = value; }
 		T Get<T>(string key, T fallback) => properties.TryGetValue(key, out object v) && v is T t ? t : fallback;
-		public bool HasProperty(string name) => properties.ContainsKey(name);
 		public void SetFloat(string name, float value) => properties[name] = value;
 		public float GetFloat(string name) => Get(name, 0f);
 		public void SetInt(string name, int value) => properties[name] = (float)value;
@@ -94,26 +82,15 @@ namespace UnityEngine
 	{
 		Material[] mMaterials = { new Material((Shader)null) };
 		public bool enabled { get; set; } = true;
-		public bool isVisible => enabled && gameObject.activeInHierarchy;
 		public Material material { get => mMaterials.FirstOrDefault(); set => mMaterials = new[] { value }; }
 		public Material sharedMaterial { get => material; set => material = value; }
 		public Material[] materials { get => mMaterials; set => mMaterials = value ?? new Material[0]; }
-		public Material[] sharedMaterials { get => materials; set => materials = value; }
-		public Bounds bounds => new Bounds(transform.position, transform.lossyScale);
 		internal override void CopyFrom(Component source)
 		{
 			mMaterials = ((Renderer)source).mMaterials.Select(m => m != null ? new Material(m) : null).ToArray();
 		}
 	}
 	public class MeshRenderer : Renderer { }
-	public class SkinnedMeshRenderer : Renderer { }
-	public class LineRenderer : Renderer { }
-	public class Mesh : Object { }
-	public class MeshFilter : Component
-	{
-		public Mesh mesh { get; set; } = new Mesh();
-		public Mesh sharedMesh { get => mesh; set => mesh = value; }
-	}
 
 	public class Texture : Object
 	{
@@ -141,7 +118,6 @@ namespace UnityEngine
 			encoded = data;
 			return true;
 		}
-		public byte[] EncodeToPNG() => encoded ?? BlankPng(width, height);
 		public void Apply() { }
 
 		/// <summary>A blank (black) RGB PNG image of the given size.</summary>
@@ -178,29 +154,19 @@ namespace UnityEngine
 		}
 	}
 
-	public class RenderTexture : Texture { }
-
-	public enum LightType { Spot, Directional, Point }
 	public class Light : Behaviour
 	{
 		public Color color { get; set; } = Color.white;
-		public float intensity { get; set; } = 1f;
-		public LightType type { get; set; } = LightType.Directional;
 	}
 
 	public static class RenderSettings
 	{
 		public static bool fog { get; set; }
-		public static Color fogColor { get; set; }
-		public static float fogDensity { get; set; }
-		public static float fogStartDistance { get; set; }
 		public static float fogEndDistance { get; set; } = 300f;
-		public static Color ambientLight { get; set; }
 		internal static void Reset()
 		{
 			fog = false;
 			fogEndDistance = 300f;
-			fogStartDistance = fogDensity = 0;
 		}
 	}
 
@@ -215,10 +181,7 @@ namespace UnityEngine
 	{
 		public static Color color { get; set; }
 		public static void DrawCube(Vector3 center, Vector3 size) { }
-		public static void DrawWireCube(Vector3 center, Vector3 size) { }
 		public static void DrawSphere(Vector3 center, float radius) { }
-		public static void DrawWireSphere(Vector3 center, float radius) { }
-		public static void DrawLine(Vector3 from, Vector3 to) { }
 	}
 
 	/// <summary>Playing state and emission values only: no particles are simulated here.</summary>
@@ -234,8 +197,6 @@ namespace UnityEngine
 		public float emissionRate { get; set; } = 10f;
 		public float startLifetime { get; set; } = 5f;
 		public float startSize { get; set; } = 1f;
-		public float startSpeed { get; set; } = 5f;
-		public Color startColor { get; set; } = Color.white;
 		public float gravityModifier { get; set; }
 		public float time => playTime;
 
@@ -255,7 +216,6 @@ namespace UnityEngine
 		public void Pause() => isPlaying = false;
 		public void Clear() => Clear(true);
 		public void Clear(bool withChildren) { }
-		public void Emit(int count) { }
 		IEnumerable<ParticleSystem> Children() => GetComponentsInChildren<ParticleSystem>(true).Where(p => p != this);
 
 		internal override void EngineEnable(bool enabled)

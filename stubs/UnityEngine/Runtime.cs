@@ -27,7 +27,6 @@ namespace UnityEngine
 	public static class Application
 	{
 		public static RuntimePlatform platform => RuntimePlatform.Android;
-		public static bool isEditor => false;
 		public static bool isMobilePlatform => true;
 		public static bool isPlaying => true;
 		public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
@@ -36,7 +35,6 @@ namespace UnityEngine
 		public static string dataPath => AppContext.BaseDirectory.TrimEnd('/', '\\');
 		public static string loadedLevelName { get; internal set; } = string.Empty;
 		public static int loadedLevel { get; internal set; }
-		public static int targetFrameRate { get; set; } = -1;
 		/// <summary>The addresses OpenURL was asked to open (there is no browser here).</summary>
 		public static readonly List<string> openedURLs = new List<string>();
 
@@ -59,7 +57,6 @@ namespace UnityEngine
 			openedURLs.Add(url);
 			Debug.Log("OpenURL " + url);
 		}
-		public static void Quit() => Debug.Log("Application.Quit");
 	}
 
 	/// <summary>An operation that finishes over a few frames, then runs what it was for.</summary>
@@ -71,8 +68,6 @@ namespace UnityEngine
 		readonly Action onDone;
 		public bool isDone { get; private set; }
 		public float progress => isDone ? 1f : 0.9f * elapsed / frames;
-		public bool allowSceneActivation { get; set; } = true;
-		public int priority { get; set; }
 
 		internal AsyncOperation(int frames, Action onDone)
 		{
@@ -115,7 +110,6 @@ namespace UnityEngine
 		public static ResourceRequest LoadAsync(string path) => new ResourceRequest(path, typeof(Object));
 		public static ResourceRequest LoadAsync<T>(string path) where T : Object => new ResourceRequest(path, typeof(T));
 		public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation(1, null);
-		public static void UnloadAsset(Object asset) { }
 	}
 
 	public static class PlayerPrefs
@@ -129,8 +123,6 @@ namespace UnityEngine
 		public static void SetInt(string key, int value) => values[key] = value;
 		public static void SetFloat(string key, float value) => values[key] = value;
 		public static void SetString(string key, string value) => values[key] = value ?? string.Empty;
-		public static bool HasKey(string key) => values.ContainsKey(key);
-		public static void DeleteKey(string key) => values.Remove(key);
 		public static void DeleteAll() => values.Clear();
 
 		/// <summary>Writes the preferences to a file in persistentDataPath, one "type key value" line each.</summary>
@@ -217,7 +209,6 @@ namespace UnityEngine
 		static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>(), keysNow = new HashSet<KeyCode>(), keysBefore = new HashSet<KeyCode>();
 		public static Vector3 mousePosition { get; private set; }
 		public static Gyroscope gyro { get; private set; } = new Gyroscope();
-		public static Vector3 acceleration { get; set; }
 
 		internal static void Reset()
 		{
@@ -227,7 +218,6 @@ namespace UnityEngine
 			keysBefore.Clear();
 			mousePosition = Vector3.zero;
 			gyro = new Gyroscope();
-			acceleration = Vector3.zero;
 		}
 		// What the host set since the last frame becomes this frame's input.
 		internal static void BeginFrame()
@@ -252,14 +242,12 @@ namespace UnityEngine
 		public static bool GetMouseButtonUp(int button) => button == 0 && !heldNow && heldBefore;
 		public static bool GetKey(KeyCode key) => keysNow.Contains(key);
 		public static bool GetKeyDown(KeyCode key) => keysNow.Contains(key) && !keysBefore.Contains(key);
-		public static bool GetKeyUp(KeyCode key) => !keysNow.Contains(key) && keysBefore.Contains(key);
 	}
 
 	public static class Screen
 	{
 		public static int width { get; set; } = 1280;
 		public static int height { get; set; } = 720;
-		public static float dpi { get; set; } = 326f;
 		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
 		public static bool autorotateToPortrait { get; set; } = true;
 		public static bool autorotateToPortraitUpsideDown { get; set; } = true;
@@ -291,49 +279,28 @@ namespace UnityEngine
 		public static int graphicsMemorySize => 0;
 		public static int maxTextureSize => 4096;
 		public static int systemMemorySize => (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024));
-		public static string operatingSystem => Environment.OSVersion.ToString();
 	}
 
 	public static class Random
 	{
 		static System.Random rng = new System.Random(0);
 		public static void InitState(int seed) => rng = new System.Random(seed);
-		public static int seed { set => InitState(value); }
 		public static float value => (float)rng.NextDouble();
 		public static int Range(int min, int max) => max > min ? rng.Next(min, max) : min;
 		public static float Range(float min, float max) => min + (float)rng.NextDouble() * (max - min);
-		public static Vector3 insideUnitSphere => onUnitSphere * Mathf.Pow(value, 1f / 3f);
-		public static Vector3 onUnitSphere
-		{
-			get
-			{
-				float z = Range(-1f, 1f), a = Range(0f, 2 * Mathf.PI), r = Mathf.Sqrt(1 - z * z);
-				return new Vector3(r * Mathf.Cos(a), r * Mathf.Sin(a), z);
-			}
-		}
-		public static Vector2 insideUnitCircle
-		{
-			get { float a = Range(0f, 2 * Mathf.PI), r = Mathf.Sqrt(value); return new Vector2(r * Mathf.Cos(a), r * Mathf.Sin(a)); }
-		}
-		public static Quaternion rotation => Quaternion.Euler(Range(0f, 360f), Range(0f, 360f), Range(0f, 360f));
 	}
 
 	public static class Debug
 	{
-		public static bool isDebugBuild => true;
 		/// <summary>Set by the host to keep the console quiet.</summary>
 		public static bool quiet;
 		public static void Log(object message) { if (!quiet) Console.WriteLine(message); }
 		public static void Log(object message, Object context) => Log(message);
-		public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
 		public static void LogWarning(object message) { if (!quiet) Console.WriteLine("Warning: " + message); }
 		public static void LogWarning(object message, Object context) => LogWarning(message);
 		public static void LogError(object message) { if (!quiet) Console.Error.WriteLine("Error: " + message); }
 		public static void LogError(object message, Object context) => LogError(message);
 		public static void LogException(Exception e) { if (!quiet) Console.Error.WriteLine("Exception: " + e); }
-		public static void DrawLine(Vector3 a, Vector3 b, Color c = default(Color), float duration = 0f) { }
-		public static void DrawRay(Vector3 a, Vector3 d, Color c = default(Color), float duration = 0f) { }
-		public static void Break() { }
 	}
 
 	public static class Handheld
@@ -347,7 +314,6 @@ namespace UnityEngine
 			return true;
 		}
 		public static bool PlayFullScreenMovie(string path) => PlayFullScreenMovie(path, Color.black, FullScreenMovieControlMode.Full);
-		public static void Vibrate() { }
 	}
 
 	public static class ScreenCapture
@@ -368,8 +334,6 @@ namespace UnityEngine
 		public static implicit operator int(LayerMask m) => m.value;
 		public static implicit operator LayerMask(int v) => new LayerMask { value = v };
 		public static int NameToLayer(string name) => Array.IndexOf(builtIn, name);
-		public static string LayerToName(int layer) => layer >= 0 && layer < builtIn.Length ? builtIn[layer] : string.Empty;
-		public static int GetMask(params string[] names) => names.Select(NameToLayer).Where(l => l >= 0).Aggregate(0, (m, l) => m | (1 << l));
 	}
 
 	[AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }

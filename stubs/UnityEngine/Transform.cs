@@ -15,7 +15,6 @@ namespace UnityEngine
 		public Vector3 localPosition { get; set; }
 		public Quaternion localRotation { get; set; } = Quaternion.identity;
 		public Vector3 localScale { get; set; } = Vector3.one;
-		public bool hasChanged { get; set; }
 
 		internal Transform() { }
 
@@ -24,11 +23,6 @@ namespace UnityEngine
 		public int childCount => children.Count;
 		public Transform GetChild(int index) => children[index];
 		public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
-		public int GetSiblingIndex() => mParent != null ? mParent.children.IndexOf(this) : 0;
-		public void SetSiblingIndex(int i) { if (mParent == null) return; mParent.children.Remove(this); mParent.children.Insert(Mathf.Clamp(i, 0, mParent.children.Count), this); }
-		public void SetAsFirstSibling() => SetSiblingIndex(0);
-		public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-		public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.mParent) if (t == p) return true; return false; }
 
 		public void SetParent(Transform p) => SetParent(p, true);
 		public void SetParent(Transform p, bool worldPositionStays)
@@ -49,7 +43,6 @@ namespace UnityEngine
 			Engine.Refresh(gameObject);
 		}
 		static float Div(float a, float b) => b == 0 ? a : a / b;
-		public void DetachChildren() { foreach (Transform c in children.ToArray()) c.parent = null; }
 
 		public Transform Find(string path)
 		{
@@ -61,7 +54,6 @@ namespace UnityEngine
 			}
 			return t;
 		}
-		public Transform FindChild(string path) => Find(path);
 		internal IEnumerable<Transform> SelfAndDescendants()
 		{
 			yield return this;
@@ -96,15 +88,8 @@ namespace UnityEngine
 		public Vector3 up { get => rotation * Vector3.up; set => rotation = Quaternion.FromToRotation(Vector3.up, value); }
 		public Vector3 right { get => rotation * Vector3.right; set => rotation = Quaternion.FromToRotation(Vector3.right, value); }
 
-		public Vector3 TransformPoint(Vector3 p) => localToWorldMatrix.MultiplyPoint(p);
-		public Vector3 InverseTransformPoint(Vector3 p) => worldToLocalMatrix.MultiplyPoint(p);
 		public Vector3 TransformDirection(Vector3 d) => rotation * d;
-		public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
-		public Vector3 TransformVector(Vector3 v) => localToWorldMatrix.MultiplyVector(v);
 
-		public void Translate(Vector3 t) => Translate(t, Space.Self);
-		public void Translate(Vector3 t, Space space) => position += space == Space.Self ? TransformDirection(t) : t;
-		public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z));
 		public void Rotate(Vector3 euler) => Rotate(euler, Space.Self);
 		public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z), Space.Self);
 		public void Rotate(float x, float y, float z, Space space) => Rotate(new Vector3(x, y, z), space);
@@ -119,12 +104,6 @@ namespace UnityEngine
 		{
 			if (space == Space.Self) localRotation = localRotation * Quaternion.AngleAxis(angle, axis);
 			else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
-		}
-		public void RotateAround(Vector3 point, Vector3 axis, float angle)
-		{
-			Quaternion q = Quaternion.AngleAxis(angle, axis);
-			position = point + q * (position - point);
-			rotation = q * rotation;
 		}
 		public void LookAt(Transform target) => LookAt(target.position, Vector3.up);
 		public void LookAt(Transform target, Vector3 worldUp) => LookAt(target.position, worldUp);
