@@ -17,6 +17,7 @@ namespace UnityEngine
 		static readonly List<(Object obj, float time)> pendingDestroy = new List<(Object, float)>();
 		static readonly List<Invocation> invokes = new List<Invocation>();
 		static int deferring;
+		static string ownDataPath;
 		internal static string pendingLevel;
 
 		/// <summary>Exceptions that scripts threw; the engine logs them and goes on, as a player does.</summary>
@@ -55,7 +56,11 @@ namespace UnityEngine
 			Random.InitState(0);
 			Physics.Reset();
 			RenderSettings.Reset();
-			Application.Reset(persistentDataPath ?? Path.Combine(Path.GetTempPath(), "game-" + Guid.NewGuid().ToString("N")));
+			// A folder of the engine's own is removed once a later reset leaves it.
+			string dataPath = persistentDataPath ?? Path.Combine(Path.GetTempPath(), "game-" + Guid.NewGuid().ToString("N"));
+			if (ownDataPath != null && ownDataPath != dataPath && Directory.Exists(ownDataPath)) Directory.Delete(ownDataPath, true);
+			if (ownDataPath != dataPath) ownDataPath = persistentDataPath == null ? dataPath : null;
+			Application.Reset(dataPath);
 			PlayerPrefs.Load();
 			Resources.registered.Clear();
 			Handheld.moviesPlayed.Clear();
