@@ -86,15 +86,6 @@ public class BookCoverCycle : MonoBehaviour, ITrackableEventHandler {
 			item.SetActive(false);
 		}
 
-		GameObject old = items[index];
-		GameObject fresh = Instantiate(templates[index]) as GameObject;
-		fresh.name = old.name;
-		fresh.transform.parent = old.transform.parent;
-		fresh.transform.localPosition = old.transform.localPosition;
-		fresh.transform.localRotation = old.transform.localRotation;
-		fresh.transform.localScale = old.transform.localScale;
-		Destroy(old);
-		items[index] = fresh;
-		fresh.SetActive(true);
+		items[index] = items[index].ReplaceWith(templates[index]);
 	}
 }

@@ -102,17 +102,7 @@ public class DataNode : MonoBehaviour, ITrackableEventHandler {
 		foreach (DataNode node in trackedNodes) {
 			if (node.platter == null) continue;
 
-			GameObject old = node.platter;
-			GameObject fresh = Instantiate(node.platterTemplate) as GameObject;
-			fresh.name = old.name;
-			fresh.transform.parent = old.transform.parent;
-			fresh.transform.localPosition = old.transform.localPosition;
-			fresh.transform.localRotation = old.transform.localRotation;
-			fresh.transform.localScale = old.transform.localScale;
-			old.SetActive(false);
-			Destroy(old);
-			node.platter = fresh;
-			fresh.SetActive(true);
+			node.platter = node.platter.ReplaceWith(node.platterTemplate);
 		}
 	}
 

@@ -29,6 +29,23 @@ public static class Misc {
 	}
 
 	/// <summary>
+	/// Puts an active copy of the template in the object's place (same name, parent and local
+	/// position, rotation and scale) and destroys the object; gives the copy.
+	/// </summary>
+	public static GameObject ReplaceWith (this GameObject old, GameObject template) {
+		GameObject fresh = Object.Instantiate(template) as GameObject;
+		fresh.name = old.name;
+		fresh.transform.parent = old.transform.parent;
+		fresh.transform.localPosition = old.transform.localPosition;
+		fresh.transform.localRotation = old.transform.localRotation;
+		fresh.transform.localScale = old.transform.localScale;
+		old.SetActive(false);
+		Object.Destroy(old);
+		fresh.SetActive(true);
+		return fresh;
+	}
+
+	/// <summary>
 	/// Puts the object and all its children on the layer.
 	/// </summary>
 	public static void SetLayerRecursively (this GameObject go, int layer) {
