@@ -356,6 +356,13 @@ public class IAPHandler : MonoBehaviour
 		{
 			if (!isRestoringPurchase)
 				GoogleIAB.purchaseProduct(workingPurchaseID);
+			else if (_ownedProducts.ContainsKey(workingPurchaseID))
+			{
+				UnlockProduct(workingPurchaseID);
+				alertPurchaseRestored.SetActive(true);
+			}
+			else
+				alertPurchaseNotFound.SetActive(true);
 		}
 	}
 	

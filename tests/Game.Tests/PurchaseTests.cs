@@ -32,20 +32,58 @@ namespace Game.Tests
 			Empty(Engine.Errors);
 		}
 
-		[Fact]
-		public void RestoringChecksTheStoreButNeitherBuysNorUnlocks()
+		VRTrackingAndUnlock unlock;
+
+		void BuildStore()
 		{
-			BuildPen();
-			GoogleIAB.MarkPaid(IAPHandler.PENANIMAL_UNLOCK);
-			menus.DoYouHaveThisCard_No();
-			menus.RestoreAnimals();
+			using (Engine.Scene())
+			{
+				iap = Add<IAPHandler>("IAP");
+				menus = Add<EnterPenMenus>("EnterPen");
+				unlock = Add<VRTrackingAndUnlock>("VR");
+			}
 			Engine.Step();
-			True(iap.alertCheckingPurchase.activeSelf);
+		}
+
+		[Fact]
+		public void RestoreUnlocksWhatTheStoreOwnsAfterAReinstallElseFindsNothing()
+		{
+			BuildStore();
+			menus.RestoreAnimals();
 			Engine.Run(0.1f);
-			False(iap.alertCheckingPurchase.activeSelf || iap.alertPurchaseSuccessful.activeSelf);
-			False(IAPHandler.ownedProducts.ContainsKey(IAPHandler.PENANIMAL_UNLOCK));
+			True(iap.alertPurchaseNotFound.activeSelf);
 			iap.ButtonRestoreBad();
+			GoogleIAB.MarkPaid(IAPHandler.VRMODE_UNLOCK);
+			unlock.BuyVRMode();
+			Engine.Run(0.1f);
+			iap.ButtonPurchaseGood();
 			False(PenAnimalStats.CreatureUnlocked(C.Dolphin));
+			GoogleIAB.MarkPaid(IAPHandler.PENANIMAL_UNLOCK);
+			menus.PurchaseAnimals();
+			Engine.Run(0.1f);
+			iap.ButtonPurchaseGood();
+
+			// Reinstalled: the local data is gone, the store still owns both.
+			Application.LoadLevel("Menu");
+			Engine.Step();
+			PlayerPrefs.DeleteAll();
+			BuildStore();
+			False(IAPHandler.IsProductUnlocked(IAPHandler.VRMODE_UNLOCK) || PenAnimalStats.CreatureUnlocked(C.Dolphin));
+			True(unlock.promptUnlockMenus.activeSelf);
+			unlock.RestorePurchases();
+			Engine.Run(0.1f);
+			True(iap.alertPurchaseRestored.activeSelf);
+			iap.ButtonRestoreGood();
+			True(unlock.unlockAcquiredMenu.activeSelf);
+			Contains(IAPHandler.VRMODE_UNLOCK, PlayerPrefs.GetString("savedUnlocks"));
+			menus.RestoreAnimals();
+			Engine.Run(0.1f);
+			True(iap.alertPurchaseRestored.activeSelf);
+			iap.ButtonRestoreGood();
+			True(menus.IAPSuccessScreen.activeSelf && PenAnimalStats.CreatureUnlocked(C.Turtle));
+			Contains(IAPHandler.PENANIMAL_UNLOCK, PlayerPrefs.GetString("savedUnlocks"));
+			False(iap.mLocalMenu.activeSelf);
+			Empty(Engine.Errors);
 		}
 
 		[Fact]
