@@ -93,8 +93,8 @@ public class PenQuestController : MonoBehaviour {
 		if (PenReleaseAnimation.releasingAnimal) return;
 		// Paused during a release, while the tracking GUI is hidden, or while a pen is loading.
 		if (trackingGUI.activeSelf == false || PenParent.loadingPen) return;
-		// Release is due only at exactly full happiness with a mate added.
-		bool releaseAnimal = ((PenAnimalStats.GetHappinessValue(PenModeController.selectedCreature) == 1f) && PenAnimalStats.MateAdded(PenModeController.selectedCreature));
+		// Release is due at full happiness (0.99 and up) with a mate added.
+		bool releaseAnimal = ((PenAnimalStats.GetHappinessValue(PenModeController.selectedCreature) >= .99f) && PenAnimalStats.MateAdded(PenModeController.selectedCreature));
 		if (questCountdown > 0) {
 			// When a release is due, the wait is capped at 5 s.
 			if (releaseAnimal && questCountdown > 5f) questCountdown = 5f;

@@ -91,8 +91,8 @@ public class PenShopButton : MonoBehaviour
             } else if (productName == "BiggerPen" && PenAnimalStats.LargePenUnlocked(PenController.activePen.myAnimal.creatureType)) {
                 return LanguageDictionary.GetText("UpgradePenError");
             } else if (productName == "FundRelease") {
-                // Release needs full happiness (1) and a mate.
-                if (PenAnimalStats.GetHappinessValue(PenController.activePen.myAnimal.creatureType) < 1 ||
+                // Release needs full happiness (0.99 and up) and a mate.
+                if (PenAnimalStats.GetHappinessValue(PenController.activePen.myAnimal.creatureType) < .99f ||
                     !PenAnimalStats.MateAdded(PenController.activePen.myAnimal.creatureType)) {
                     return LanguageDictionary.GetText("ReleaseAnimalError");
                 }

@@ -33,7 +33,7 @@ public class PenStatsBarAll : MonoBehaviour
         cleanlinessSegment.transform.localPosition = Vector3.up * (happinessSegment.height);
 
         // Same release rule as the shop button: full happiness and a mate.
-        fundReleaseBlocker.SetActive(happinessBar.value < 1 || !PenAnimalStats.MateAdded(PenController.activePen.myAnimal.creatureType));
+        fundReleaseBlocker.SetActive(happinessBar.value < .99f || !PenAnimalStats.MateAdded(PenController.activePen.myAnimal.creatureType));
 
         // When release is allowed the button pulses between 95% and 105% size over two seconds.
         fundReleaseButton.transform.localScale = Vector3.one * (1f + (fundReleaseBlocker.activeSelf ? 0 : Mathf.Lerp(-0.05f, 0.05f, Mathf.PingPong(Time.time, 1f))));

@@ -10,16 +10,66 @@ namespace Game.Tests
 		const PenModeController.SelectedPenCreature Clownfish = PenModeController.SelectedPenCreature.Clownfish;
 
 		[Fact]
-		public void FundedReleaseWalksAnimalMateAndBabyOutThenFollowsTheMarker()
+		public void FundReleaseIsOfferedOnceFedCleanedAndMatedThenWalksTheAnimalsOutAndFollowsTheMarker()
 		{
 			Build();
-			PenAnimalStats.AddMate(Clownfish);
-			PenAnimalStats.AddBaby(Clownfish);
+			quests.releaseAnimalQuest = Q(9, buy: "FundRelease");
+			medals.medals = new[] { Medal(PenMedals.MedalList.ClowningAround) };
+			PenShop shop = pmc.penShop;
+			shop.gameObject.AddComponent<AudioSource>();
+			shop.questController = quests;
+			caretaker.centerNotification.AddComponent<Animation>();
+			PenShopButton Button(PenShop.PurchaseCategory category, string product, int grade = 0)
+			{
+				var b = Wire(Tappable(product, new Vector3(1000, 2 * ((int)category + grade), 0)).AddComponent<PenShopButton>());
+				b.penShop = shop;
+				b.myCategory = category;
+				b.productName = product;
+				b.productGrade = grade;
+				b.productCost = 10;
+				return b;
+			}
+			PenShopButton food, soap, addMate, addBaby, fund;
+			PenStatsBarAll bars;
+			using (Engine.Scene())
+			{
+				PenModeGUI gui = Wire(Make("GUI").AddComponent<PenModeGUI>());
+				bars = Wire(Make("Bars").AddComponent<PenStatsBarAll>());
+				bars.hungerBar = gui.stats_Hunger;
+				bars.cleanlinessBar = gui.stats_Clean;
+				bars.happinessBar = gui.stats_Happy;
+				food = Button(PenShop.PurchaseCategory.Food, "Food", 2);
+				soap = Button(PenShop.PurchaseCategory.Clean, "Soap", 2);
+				addMate = Button(PenShop.PurchaseCategory.Upgrade, "AddMate");
+				addBaby = Button(PenShop.PurchaseCategory.Upgrade, "AddBaby", 1);
+				fund = Button(PenShop.PurchaseCategory.Upgrade, "FundRelease", 2);
+			}
 			Enter();
-			Pen.FundRelease();
+			Pen.myAnimal.gameObject.AddComponent<AudioSource>();
+			PenPlayerStats.AddCoins(100);
+			void Tap(PenShopButton b) => Engine.Tap(ScreenOf(ui, b.transform.position));
+			Tap(food);
+			Tap(soap);
+			Engine.Run(1.1f);
+			System.Threading.Thread.Sleep(1000);
+			Tap(fund);
+			Assert.Equal(LanguageDictionary.GetText("ReleaseAnimalError"), caretaker.centerNotificationLabel.text);
+			Assert.Equal(80, PenPlayerStats.playerCoins);
+			Assert.True(bars.fundReleaseBlocker.activeSelf);
+			Tap(addMate);
+			Tap(addBaby);
+			Engine.Run(5f);
+			Assert.True(caretaker.exclamationMark.activeSelf);
+			Assert.False(bars.fundReleaseBlocker.activeSelf);
+
+			Tap(fund);
 			Assert.True(Engine.RunUntil(() => fade.displayMessageLabel.text.StartsWith("Time")));
 			Assert.Equal("Time for a new Clown Anemonefish to care for!", fade.displayMessageLabel.text);
+			Assert.True(release.releaseGUI.activeSelf);
 			Assert.Equal(5f, release.animalSets[0].animal_Baby.transform.position.x, 3);
+			Assert.Equal(1, PlayerPrefs.GetInt("MedalEarned_ClowningAround"));
+			// 60 left after the mate and baby, 10 for the release, 30 from the release quest.
+			Assert.Equal(80, PenPlayerStats.playerCoins);
 			marker.SetStatus(TrackableBehaviour.Status.NOT_FOUND);
 			Assert.True(pmc.penParent.activeSelf);
 
@@ -28,6 +78,7 @@ namespace Game.Tests
 			Assert.True(pmc.ARPauseScreen.activeSelf);
 			Assert.Equal(1, PenPlayerStats.AnimalsReleased(Clownfish));
 			Assert.False(PenAnimalStats.MateAdded(Clownfish));
+			Assert.Equal(0.25f, PenAnimalStats.GetHappinessValue(Clownfish), 3);
 			Assert.Empty(Engine.Errors);
 		}
 
