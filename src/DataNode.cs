@@ -76,6 +76,7 @@ public class DataNode : MonoBehaviour, ITrackableEventHandler {
 		}
 		// In toy mode the toy mode controller shows its own toy instead
 		ShowObjects(ToyModeController.instance == null || !ToyModeController.instance.toysActive);
+		SetColliderEnabled(true);
 
 		if (MainController.i != null) MainController.i.FoundTracker(gameObject);
 		if (ToyModeController.instance != null) ToyModeController.instance.FoundTracker(this);
@@ -84,9 +85,20 @@ public class DataNode : MonoBehaviour, ITrackableEventHandler {
 	void OnTrackingLost () {
 		trackedNodes.Remove(this);
 		ShowObjects(false);
+		SetColliderEnabled(false);
 
 		if (MainController.i != null) MainController.i.LostTracker(gameObject);
 		if (ToyModeController.instance != null) ToyModeController.instance.LostTracker(this);
+	}
+
+	void OnDestroy () {
+		trackedNodes.Remove(this);
+	}
+
+	// A lost page can't be tapped
+	void SetColliderEnabled (bool on) {
+		Collider c = GetComponent<Collider>();
+		if (c != null) c.enabled = on;
 	}
 
 	void ShowObjects (bool show) {

@@ -100,6 +100,7 @@ public class ToyModeController : MonoBehaviour
         toysActive = false;
         toyModeOn.value = false;
         toyModeOff.value = true;
+        DataNode.ToggleToyMode(false);
     }
 
     public void RoarButton()

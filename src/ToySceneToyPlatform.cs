@@ -39,8 +39,8 @@ public class ToySceneToyPlatform : MonoBehaviour, ITrackableEventHandler
     void Awake()
     {
         crateDetonated = false;
-        // Starting true means no labels crate is spawned until something sets this flag to false.
-        labelsCrateTapped = true;
+        // The labels crate shows until its first tap breaks it.
+        labelsCrateTapped = false;
 
         myLabelFlair = labelsObject.GetComponent<LabelFlair>();
     }

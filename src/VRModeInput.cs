@@ -51,7 +51,7 @@ public class VRModeInput : MonoBehaviour {
 	
 	void OnTap(Vector2 _fingerPos){
 		
-		if (Viewer.isActive || skipFingerUp || tutorialObject.activeSelf) return;
+		if (Viewer.isActive || skipFingerUp || (tutorialObject != null && tutorialObject.activeSelf)) return;
 
 		RaycastHit hit;
 		if (Physics.Raycast(vrCam.ScreenPointToRay(Input.mousePosition), out hit)){

@@ -98,7 +98,15 @@ namespace Game.Tests
 		{
 			DataNode page = null;
 			DigitalToy toy = null;
-			Build(() => { page = Page(); toy = Toy(new Vector3(0, 0, 5)); });
+			Build(() =>
+			{
+				page = Page();
+				page.transform.position = new Vector3(3, 0, 5);
+				page.gameObject.AddComponent<BoxCollider>();
+				page.modelPrefab = page.scenePrefab = "Rex";
+				ToySceneTests.NewViewer("Rex");
+				toy = Toy(new Vector3(0, 0, 5));
+			});
 			Assert.True(main.menu_Pause.activeSelf);
 			Assert.True(main.arCull.activeSelf);
 
@@ -117,6 +125,11 @@ namespace Game.Tests
 			Track(toy, false);
 			Assert.True(main.menu_Pause.activeSelf);
 			Assert.False(main.menu_DigitalToy.activeSelf);
+			Engine.Tap(ScreenOf(cam, page.transform.position));
+			Assert.False(Viewer.isActive);
+			Track(page, true);
+			Engine.Tap(ScreenOf(cam, page.transform.position));
+			Assert.Same(page, Viewer.i.activeNode);
 			Assert.Empty(Engine.Errors);
 		}
 

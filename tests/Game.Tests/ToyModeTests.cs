@@ -111,6 +111,7 @@ namespace Game.Tests
 			Assert.True(rex.gameObject.activeInHierarchy);
 			cover.SetStatus(TRACKED);
 			Assert.False(rex.gameObject.activeInHierarchy || tm.toyModeToggleParent.activeSelf || tm.toyModeOn.value);
+			Assert.True(node.toy.activeSelf);
 			cover.SetStatus(NOT_FOUND);
 			Assert.Empty(Engine.Errors);
 		}

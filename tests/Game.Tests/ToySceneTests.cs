@@ -104,9 +104,9 @@ namespace Game.Tests
 		public void TrackedPlatformShowsGuiFirstTapBreaksCrateAndGrowsLabelsLaterTapOpensViewer()
 		{
 			Build();
-			plat.labelsCrateTapped = false;
 			platT.SetStatus(TRACKED);
 			Assert.True(ctl.guiScreen.activeSelf && plat.myToy.activeSelf && plat.myTapMe.activeSelf);
+			Assert.True(GameObject.Find("myLabelsCratePrefab").activeSelf);
 			Assert.False(ctl.pauseScreen.activeSelf || ctl.toyModeXrayToggle.gameObject.activeSelf);
 
 			Vector2 at = ScreenOf(main, plat.transform.position);
@@ -171,6 +171,7 @@ namespace Game.Tests
 		public void TapMeReturnsOnlyThirtySecondsAfterTheViewerCloses()
 		{
 			Build();
+			plat.labelsCrateTapped = true;
 			platT.SetStatus(TRACKED);
 			Engine.Tap(ScreenOf(main, plat.transform.position));
 			Engine.Run(40, 0.1f);

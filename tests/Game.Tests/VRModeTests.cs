@@ -160,13 +160,17 @@ namespace Game.Tests
 				vin.vrCam = cam;
 				vin.dinosaurAnimations = new[] { rex.gameObject };
 				vin.tapMeObjects = new[] { Make("Tap Me") };
-				Fill(vin).tutorialObject.SetActive(false);
+				Fill(vin);
 				vin.zoomSlider.onChange.Add(new EventDelegate(vin, "ZoomCamera"));
 			}
 			Engine.Step();
 			Material outline = rex.GetComponentInChildren<MeshRenderer>().material;
 			Assert.Equal(0.0125f, outline.GetFloat("_Outline"));
+			Engine.Tap(ScreenOf(cam, rex.transform.position));
+			Assert.False(Viewer.isActive);
 
+			vin.DestroyTutorial();
+			Engine.Step();
 			Engine.Tap(ScreenOf(cam, rex.transform.position));
 			Assert.True(Viewer.isActive);
 			Assert.Same(rex, Viewer.i.activeNode);
