@@ -232,6 +232,7 @@ public class DigitalToy : MonoBehaviour,Vuforia.ITrackableEventHandler {
 			elapsed = (Time.realtimeSinceStartup - startTime) / timeToShrink;
 			yield return null;
 		}
+		mChild.transform.localScale = Vector3.one * (isFocus ? 3 : 1);
 	}
 
 	/// <summary>

@@ -53,9 +53,11 @@ public class PlatterObjectAnimation : MonoBehaviour
 		if(startPos.y == endPos.y){ startPos.y = endPos.y = transform.localPosition.y; }
 		if(startPos.z == endPos.z){ startPos.z = endPos.z = transform.localPosition.z; }
 		
-		// The final frame can overshoot animationTime; the clamp keeps values at their ends.
+		// The time advances before each pass, so the final pass overshoots animationTime and the
+		// clamp sets the end values.
 		while (timeElapsed <= animationTime)
 		{
+			timeElapsed += Time.deltaTime;
 			Vector3 newPos = startPos;
 			
 			// Progress is clamped to 0 to 1, so an axis holds its end value once done; a zero time
@@ -66,7 +68,6 @@ public class PlatterObjectAnimation : MonoBehaviour
 				
 			transform.localPosition = newPos;
 			
-			timeElapsed += Time.deltaTime;
 			yield return null;
 		}
 	}
@@ -89,6 +90,7 @@ public class PlatterObjectAnimation : MonoBehaviour
 		
 		while (timeElapsed <= animationTime)
 		{
+			timeElapsed += Time.deltaTime;
 			Vector3 newRot = startRot;
             
 			if(timeElapsed > animationDelay_Rot.x && startRot.x != endRot.x){ newRot.x = ReturnCurveValue(startRot.x, endRot.x, animationCurve_Rot, Mathf.Clamp(timeElapsed - animationDelay_Rot.x, 0.0f, animationTime_Rot.x) / animationTime_Rot.x); }
@@ -97,7 +99,6 @@ public class PlatterObjectAnimation : MonoBehaviour
 				
 			transform.localRotation = Quaternion.Euler(newRot);
 			
-			timeElapsed += Time.deltaTime;
 			yield return null;
 		}
 	}

@@ -21,6 +21,7 @@ public class RenderQueue : MonoBehaviour {
 		if(rendQ != renderQueue)
 		{
 			mMat.renderQueue = renderQueue;
+			rendQ = renderQueue;
 		}
 	}
 }

@@ -32,7 +32,8 @@ namespace UnityEngine
 		public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 		public static string persistentDataPath { get; private set; }
 		public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
-		public static string dataPath => AppContext.BaseDirectory.TrimEnd('/', '\\');
+		/// <summary>"Assets" under the build folder, as the editor gives it for the project.</summary>
+		public static string dataPath => Path.Combine(AppContext.BaseDirectory, "Assets");
 		public static string loadedLevelName { get; internal set; } = string.Empty;
 		public static int loadedLevel { get; internal set; }
 		/// <summary>The addresses OpenURL was asked to open (there is no browser here).</summary>
@@ -154,6 +155,10 @@ namespace UnityEngine
 	{
 		static readonly HttpClient http = new HttpClient { Timeout = TimeSpan.FromSeconds(5) };
 		readonly Task<byte[]> download;
+		// A local read is done from the frame after the one that made it; a script that blocks on it
+		// within that frame sees it done once a device's read would be (10 ms).
+		readonly int frameMade = Time.frameCount;
+		readonly System.Diagnostics.Stopwatch sinceMade = System.Diagnostics.Stopwatch.StartNew();
 		byte[] data;
 		string failure;
 		public string url { get; }
@@ -171,7 +176,7 @@ namespace UnityEngine
 			else download = http.GetByteArrayAsync(url);
 		}
 
-		public bool isDone => download == null || download.IsCompleted;
+		public bool isDone => download == null ? Time.frameCount > frameMade || sinceMade.ElapsedMilliseconds >= 10 : download.IsCompleted;
 		public float progress => isDone ? 1f : 0f;
 		public string error
 		{

@@ -130,7 +130,7 @@ namespace Game.Tests
 		{
 			Application.LoadLevel("Shot"); Engine.Step();
 			using (Engine.Scene()) Add<TakeScreenshot>("Shooter");
-			string path = Application.dataPath.Substring(0, Application.dataPath.Length - 6) + "Shot";
+			string path = Path.Combine(Path.GetDirectoryName(Application.dataPath), "Shot");
 			try
 			{
 				Input.PressKey(KeyCode.Space); Engine.Step(); Engine.Step();
@@ -203,6 +203,8 @@ namespace Game.Tests
 			Assert.Equal(3100, glass.material.renderQueue);
 			q.renderQueue = 3200; Engine.Step();
 			Assert.Equal(3200, glass.material.renderQueue);
+			q.renderQueue = 3100; Engine.Step();
+			Assert.Equal(3100, glass.material.renderQueue);
 		}
 
 		[Fact]

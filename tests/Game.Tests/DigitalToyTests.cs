@@ -46,14 +46,14 @@ namespace Game.Tests
 			Assert.Equal(Vector3.one, a.cullChamber.Find("innerLid").localScale);
 			Assert.True(Hidden(a));
 			Assert.True(Shown(b));
-			Assert.True(b.mChild.transform.localScale.x > 2.5f);
+			Assert.Equal(Vector3.one * 3, b.mChild.transform.localScale);
 
 			Engine.Tap(ScreenOf(cam, b.transform.position));
 			Assert.Null(DigitalToyUI.FocusedToy);
 			Engine.Run(1.6f);
 			Assert.Equal(Vector3.zero, floorA.localPosition);
 			Assert.True(Shown(a));
-			Assert.InRange(b.mChild.transform.localScale.x, 0.9f, 1f);
+			Assert.Equal(Vector3.one, b.mChild.transform.localScale);
 		}
 
 		[Fact]

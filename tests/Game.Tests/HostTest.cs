@@ -7,12 +7,16 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Gives each test a fresh host: no objects, time at zero, a new persistentDataPath.</summary>
+	/// <summary>
+	/// Gives each test a fresh host: no objects, time at zero, a new persistentDataPath; the
+	/// translations are read first, as the loading scene does before any other.
+	/// </summary>
 	public abstract class HostTest : IDisposable
 	{
 		protected HostTest()
 		{
 			Debug.quiet = true;
+			Engine.RunUntil(() => LanguageDictionary.isReady);
 			Engine.Reset();
 		}
 

@@ -26,7 +26,6 @@ namespace Game.Tests
 			PenModeController.interactionType = PenModeController.InteractionType.AR;
 			PenReleaseAnimation.releasingAnimal = PenEasterEgg.animationPlaying = PenMaestroController.MaestroQuestComplete = false;
 			LanguageDictionary.currentLanguage = "English";
-			Assert.True(Engine.RunUntil(() => LanguageDictionary.isReady));
 		}
 
 		/// <summary>Links empty object, engine component and array fields to new children.</summary>

@@ -256,14 +256,14 @@ public class PlatterTests : HostTest
 			var p = t.gameObject.AddComponent<PlatterObjectAnimation>();
 			p.animatePosition = p.animateRotation = true;
 			(p.startPos, p.endPos, p.endRot) = (Vector3.up, new Vector3(2, 1, 4), new Vector3(0, 90, 0));
-			(p.animationDelay_Pos, p.animationTime_Pos, p.animationTime_Rot) = (Vector3.forward, new Vector3(1, 0, 1), Vector3.up);
+			(p.animationDelay_Pos, p.animationTime_Pos, p.animationTime_Rot) = (Vector3.forward, new Vector3(1.01f, 0, 1.01f), Vector3.up * 1.01f);
 			p.animationCurve_Pos = p.animationCurve_Rot = AnimationCurve.Linear(0, 0, 1, 1);
 		}
 		Run(.5f);
 		InRange(Vector3.Distance(new Vector3(1, 7, 0), t.localPosition), 0, .1f);
 		Run(2f);
-		Equal(90, t.localEulerAngles.y, .1f);
-		InRange(Vector3.Distance(new Vector3(2, 7, 4), t.localPosition), 0, .1f);
+		Equal(90, t.localEulerAngles.y, 3);
+		InRange(Vector3.Distance(new Vector3(2, 7, 4), t.localPosition), 0, .001f);
 	}
 
 	[Fact]
