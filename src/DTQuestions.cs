@@ -24,7 +24,7 @@ public class DTQuestions : MonoBehaviour {
     private static GameObject content;
 
     /// <summary>
-    /// Append-only record of every question ever opened, written by SetQuestion and read back in
+    /// Append-only record of every question answered, written by SelectGoodAnswer and read back in
     /// Awake.
     /// </summary>
     public static string SAVED_QUESTIONS_PATH { get { return Application.persistentDataPath + "/saved.q"; } }
@@ -36,6 +36,8 @@ public class DTQuestions : MonoBehaviour {
     public static List<QA> answeredQuestions;
 
     private static QA activeQuestion;
+    private static string activeCategory;
+    private static int activeIndex;
 
     private void Awake() {
         // The list is static and only created once, so a second Awake adds the file's entries
@@ -60,18 +62,25 @@ public class DTQuestions : MonoBehaviour {
         // an Int32 char count, that many chars, then an Int32 question index.
         var f = File.Open(SAVED_QUESTIONS_PATH, FileMode.OpenOrCreate);
         var reader = new BinaryReader(f);
-        // A truncated final record makes ReadChars or ReadInt32 throw here, outside the try block.
-        while (f.Position < f.Length) {
-            string cat = new string(reader.ReadChars(reader.ReadInt32()));
-            int idx = reader.ReadInt32();
-            // Entries whose category or index no longer exist in the table are logged and skipped,
-            // so stale records never stop loading.
-            try {
-                QA qq = DTQuestions.questions[cat][idx];
-                answeredQuestions.Add(qq);
-            } catch (Exception) {
-                Debug.Log("old QA: " + cat + ":" + idx);
+        long recordStart = 0;
+        try {
+            while (f.Position < f.Length) {
+                recordStart = f.Position;
+                string cat = new string(reader.ReadChars(reader.ReadInt32()));
+                int idx = reader.ReadInt32();
+                // Entries whose category or index no longer exist in the table are logged and skipped,
+                // so stale records never stop loading.
+                try {
+                    QA qq = DTQuestions.questions[cat][idx];
+                    answeredQuestions.Add(qq);
+                } catch (Exception) {
+                    Debug.Log("old QA: " + cat + ":" + idx);
+                }
             }
+        } catch (EndOfStreamException) {
+            // A final record cut short by an unfinished write is dropped, so the next one is
+            // appended after the last whole record.
+            f.SetLength(recordStart);
         }
         reader.Close();
         f.Close();
@@ -113,13 +122,23 @@ public class DTQuestions : MonoBehaviour {
     }
 
     /// <summary>
-    /// Records the answer in memory only. The file already got the record when the question was
-    /// opened, and Awake treats every record in it as answered.
+    /// Records the answer in memory and in the file, which Awake reads back as answered.
     /// </summary>
     public static void SelectGoodAnswer() {
         content.SetActive(false);
         answeredQuestions.Add(activeQuestion);
         activeQuestion = null;
+
+        //Set the 'answered' info
+        var f = File.Open(SAVED_QUESTIONS_PATH, FileMode.Append);
+        var writer = new BinaryWriter(f);
+        var chrs = activeCategory.ToCharArray();
+        writer.Write(chrs.Length);
+        writer.Write(chrs);
+        writer.Write(activeIndex);
+        writer.Flush();
+        writer.Close();
+        f.Close();
     }
 
     /// <summary>
@@ -136,23 +155,7 @@ public class DTQuestions : MonoBehaviour {
         }
         return answeredQuestions.Contains(q);
     }
-    /// <summary>
-    /// Writes the record before any validation, so unknown categories, out-of-range indices and
-    /// repeat opens are all appended. Each repeat grows the file and adds a duplicate list entry on
-    /// the next load.
-    /// </summary>
     public static void SetQuestion(string category, int index) {
-        //Set the 'previously opened' info
-        var f = File.Open(SAVED_QUESTIONS_PATH, FileMode.Append);
-        var writer = new BinaryWriter(f);
-        var chrs = category.ToCharArray();
-        writer.Write(chrs.Length);
-        writer.Write(chrs);
-        writer.Write(index);
-        writer.Flush();
-        writer.Close();
-        f.Close();
-
         if (!questions.ContainsKey(category)) {
             Debug.Log(string.Format("Question Category '{0}' not found.", category));
             return;
@@ -163,6 +166,8 @@ public class DTQuestions : MonoBehaviour {
             return;
         }
         activeQuestion = qs[index];
+        activeCategory = category;
+        activeIndex = index;
         // A question that is already answered is not shown again; activeQuestion is cleared so
         // SelectGoodAnswer cannot add it.
         if (answeredQuestions.Contains(activeQuestion)) {

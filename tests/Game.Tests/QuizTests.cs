@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -50,6 +51,18 @@ namespace Game.Tests
 
 		static GameObject Content(DTQuestions quiz) => quiz.transform.GetChild(0).gameObject;
 
+		void Answer(DTQuestions quiz) => Engine.Tap(ScreenOf(ui, quiz.answers.Single(a => a.isGood).transform.position));
+
+		// Records as an earlier run saved them (a char count, the chars, the index), then the bytes given.
+		static void Saved(byte[] tail, params (string cat, int idx)[] records)
+		{
+			using (var w = new BinaryWriter(File.Open(DTQuestions.SAVED_QUESTIONS_PATH, FileMode.Append)))
+			{
+				foreach (var r in records) { w.Write(r.cat.Length); w.Write(r.cat.ToCharArray()); w.Write(r.idx); }
+				w.Write(tail);
+			}
+		}
+
 		[Fact]
 		public void QuestionShowsShuffledAnswersAndOnlyTheGoodOneClosesIt()
 		{
@@ -78,11 +91,16 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void AnOpenedQuestionCountsAsAnsweredOnTheNextRun()
+		public void OnlyAnAnsweredQuestionCountsOnTheNextRun()
 		{
 			Quiz();
 			DTQuestions.SetQuestion("Seahorse", 0);
 			DTQuestions quiz = NextRun();
+			Assert.False(DTQuestions.IsUnlocked("Seahorse", 0));
+			DTQuestions.SetQuestion("Seahorse", 0);
+			Assert.True(Content(quiz).activeSelf);
+			Answer(quiz);
+			quiz = NextRun();
 			Assert.True(DTQuestions.IsUnlocked("Seahorse", 0));
 			DTQuestions.SetQuestion("Seahorse", 0);
 			Assert.False(Content(quiz).activeSelf);
@@ -102,13 +120,26 @@ namespace Game.Tests
 		public void StaleSavedRecordsAreSkippedAndTheRestStillLoad()
 		{
 			Quiz();
-			DTQuestions.SetQuestion("Narwhal", 0);
-			DTQuestions.SetQuestion("Orca", 9);
-			DTQuestions.SetQuestion("Stingray", 1);
+			Saved(new byte[0], ("Narwhal", 0), ("Orca", 9), ("Stingray", 1));
 			NextRun();
 			Assert.Empty(Engine.Errors);
 			Assert.True(DTQuestions.IsUnlocked("Stingray", 1));
 			Assert.False(DTQuestions.IsUnlocked("Orca", 9));
+		}
+
+		[Fact]
+		public void ARecordCutShortByAKilledAppIsDroppedAndTheNextAnswerIsKept()
+		{
+			Quiz();
+			Saved(new byte[] { 4, 0, 0, 0, (byte)'O', (byte)'r' }, ("Stingray", 1));
+			DTQuestions quiz = NextRun();
+			Assert.Empty(Engine.Errors);
+			Assert.True(DTQuestions.IsUnlocked("Stingray", 1));
+			DTQuestions.SetQuestion("Orca", 2);
+			Answer(quiz);
+			NextRun();
+			Assert.True(DTQuestions.IsUnlocked("Stingray", 1));
+			Assert.True(DTQuestions.IsUnlocked("Orca", 2));
 		}
 	}
 }
