@@ -295,7 +295,7 @@ public class DigitalToy : MonoBehaviour,Vuforia.ITrackableEventHandler {
 		}
 		
 		if(activeToys == null) { activeToys = new List<DigitalToy>(); }
-		activeToys.Add(this);
+		if(!activeToys.Contains(this)) { activeToys.Add(this); }
 		mToy.SetActive(true);
 
 		hideChild.SetActive(true);

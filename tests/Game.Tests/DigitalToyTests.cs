@@ -1,5 +1,6 @@
 using System.Linq;
 using UnityEngine;
+using Vuforia;
 using Xunit;
 
 namespace Game.Tests
@@ -20,8 +21,11 @@ namespace Game.Tests
 			Assert.True(toy.mAnim.gameObject.activeInHierarchy);
 			Assert.True(Shown(toy));
 
+			// The tracker may report found again (detected, then tracked) before the page is lost.
+			toy.GetComponent<TrackableBehaviour>().SetStatus(TrackableBehaviour.Status.EXTENDED_TRACKED);
 			Track(toy, false);
 			Assert.Empty(DigitalToy.activeToys);
+			Assert.False(DigitalToy.isTracking);
 			Assert.False(toy.GetComponent<Collider>().enabled);
 			Assert.False(toy.mAnim.gameObject.activeSelf);
 			Assert.False(toy.cullChamber.gameObject.activeSelf);
