@@ -63,7 +63,7 @@ public class ToyModeActions : MonoBehaviour
         // Walking ends in Update once the toy is within 0.25 units of the destination.
         transform.LookAt(_point, Vector3.up);
         myAgent.SetDestination(_point);
-        myAgent.Stop();
+        myAgent.isStopped = false;
         animationObject.CrossFade(walkAnimation);
     }
 
@@ -99,10 +99,9 @@ public class ToyModeActions : MonoBehaviour
             Vector3 v3RightOnPlanet = new Vector3(v3FwdOnPlanet.z, 0, -v3FwdOnPlanet.x);
             var moveDirection = Joystick.dPadDirection.x * v3RightOnPlanet + Joystick.dPadDirection.y * v3FwdOnPlanet;
 
-            // turnSpeed is the maximum radians per call. At 4, which is more than π, the toy snaps
-            // straight to the joystick direction.
+            // turnSpeed is the maximum radians per second.
             transform.rotation = Quaternion.LookRotation(
-                Vector3.RotateTowards(transform.forward, moveDirection, turnSpeed, turnSpeed)
+                Vector3.RotateTowards(transform.forward, moveDirection, turnSpeed * Time.deltaTime, turnSpeed)
             );
 
             myAgent.Stop();

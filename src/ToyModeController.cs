@@ -41,7 +41,7 @@ public class ToyModeController : MonoBehaviour
 
     void Update()
     {
-        if (toysActive && mainController.knownTrackers.Count > 0)
+        if (toysActive && knownTrackers.Count > 0)
         {
             // Keeps the toy parent on the first tracked node.
             toyParent.transform.position = knownTrackers[0].transform.position;

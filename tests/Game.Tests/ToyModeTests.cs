@@ -103,6 +103,10 @@ namespace Game.Tests
 			Assert.InRange(rex.transform.position.x - node.transform.position.x, 0.9f, 1.1f);
 			Input.ReleaseMouse();
 			Engine.Step();
+			rex.WalkToPoint(node.transform.position);
+			Engine.Run(1);
+			Assert.Equal(ToyModeActions.ToyState.Idle, rex.currentState);
+			Assert.InRange(Vector3.Distance(rex.transform.position, node.transform.position), 0, 0.25f);
 
 			Engine.Tap(ScreenOf(ui, tm.toyModeOff.transform.position));
 			Assert.False(rex.gameObject.activeInHierarchy || tm.roarAttackButtons.activeSelf);
