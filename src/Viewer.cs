@@ -217,15 +217,8 @@ public class Viewer : MonoBehaviour {
 
 		FingerGestures.OnPinchBegin += HandleFingerGesturesOnPinchBegin;
 
-		// These handlers are anonymous, so OnDisable cannot remove them. Each enable adds another
-		// pair.
-		FingerGestures.OnDragEnd += delegate(Vector2 fingerPos) {
-			draggingCreature = false;
-			FingerGestures.OnDragMove -= OnFingerDragMove;
-		};
-		FingerGestures.OnPinchEnd += delegate(Vector2 fingerPos1, Vector2 fingerPos2) {
-			FingerGestures.OnPinchMove -= OnPinchMove;
-		};
+		FingerGestures.OnDragEnd += HandleFingerGesturesOnDragEnd;
+		FingerGestures.OnPinchEnd += HandleFingerGesturesOnPinchEnd;
 		foreach (GameObject go in audioPlaybackButton) {
 			StartCoroutine(PulseAudioButton(go));
 		}
@@ -237,6 +230,8 @@ public class Viewer : MonoBehaviour {
 
 		FingerGestures.OnDragBegin -= HandleFingerGesturesOnDragBegin;
 		FingerGestures.OnPinchBegin -= HandleFingerGesturesOnPinchBegin;
+		FingerGestures.OnDragEnd -= HandleFingerGesturesOnDragEnd;
+		FingerGestures.OnPinchEnd -= HandleFingerGesturesOnPinchEnd;
 		if (AppMusic.i)
 			AppMusic.i.SetVolume(0.75f, false);
 	}
@@ -275,6 +270,15 @@ public class Viewer : MonoBehaviour {
 				objectPivotPositionByScreen.setY = false;
 			}
 		}
+	}
+
+	void HandleFingerGesturesOnDragEnd (Vector2 fingerPos) {
+		draggingCreature = false;
+		FingerGestures.OnDragMove -= OnFingerDragMove;
+	}
+
+	void HandleFingerGesturesOnPinchEnd (Vector2 fingerPos1, Vector2 fingerPos2) {
+		FingerGestures.OnPinchMove -= OnPinchMove;
 	}
 
 	void OnFingerDragMove (Vector2 fingerPos, Vector2 delta) {
@@ -632,9 +636,10 @@ public class Viewer : MonoBehaviour {
 	IEnumerator CopyVideoCo () {
 		string oldPath = activeNode.videoName;
 		string newPath = System.IO.Path.Combine(Application.persistentDataPath, oldPath);
-		// An earlier copy is reused. If loading takes more than 5 seconds, the copy is abandoned
-		// and videoName keeps the StreamingAssets-relative path.
+		// An earlier copy is reused. If loading fails or takes more than 5 seconds, the copy is
+		// abandoned and videoName keeps the StreamingAssets-relative path.
 		if (System.IO.File.Exists(newPath)) {
+			activeNode.videoName = newPath;
 			yield break;
 		}
 		if (!System.IO.Directory.Exists(Application.persistentDataPath + "/Videos/")) {
@@ -651,6 +656,9 @@ public class Viewer : MonoBehaviour {
 			}
 
 			yield return null;
+		}
+		if (www.error != null) {
+			yield break;
 		}
 
 		// videoName only points to the copy after loading has succeeded.
@@ -899,6 +907,7 @@ public class Viewer : MonoBehaviour {
 		else {
 			OnSelectModel();
 		}
+		backToModel = modelActive;
 		ResetZoom();
 	}
 

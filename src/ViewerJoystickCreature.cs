@@ -59,7 +59,7 @@ public class ViewerJoystickCreature : MonoBehaviour {
 			transform.parent.rotation = Quaternion.Euler((Joystick.dPadDirection.y > 0f) ? -30f : 0f, 0f, 0f);
 			
 			float zRot = Mathf.Atan2(Joystick.dPadDirection.x, Joystick.dPadDirection.y) * Mathf.Rad2Deg;
-			transform.parent.Rotate(transform.parent.up, zRot);	
+			transform.parent.Rotate(Vector3.up, zRot);	
 		}
 		
 		string anim = (Joystick.inUse) ? moveAnim : idleAnim;

@@ -193,6 +193,13 @@ namespace Game.Tests
 			Assert.Null(Pivot("Orca model"));
 			Assert.False(v.labelToggleButtons[0].activeSelf);
 			Assert.Equal(Color.white, vert.sceneBtnSprite.color);
+
+			// The chosen mode stays on the next page.
+			v.SendMessage("OnSelectModel");
+			v.NextViewer();
+			Engine.Step();
+			Assert.True(Pivot("Great White Shark model").activeSelf);
+			Assert.Null(Pivot("Great White Shark scene"));
 		}
 
 		[Fact]
@@ -279,9 +286,12 @@ namespace Game.Tests
 
 			Input.PressMouse(ScreenOf(ui, v.zoomJoystick.transform.position));
 			Engine.Step();
-			Input.MoveMouse((Vector2)Input.mousePosition + new Vector2(0, 100));
+			Input.MoveMouse((Vector2)Input.mousePosition + new Vector2(100, 100));
 			Engine.Run(1);
 			Assert.Equal(50, v.objectPivot.localPosition.y, 3);
+			// Tilted back while going up, then turned about its own up axis, which stays put.
+			Assert.True(Vector3.Distance(Quaternion.Euler(-30, 0, 0) * Vector3.up, v.objectPivot.up) < 0.001f);
+			Assert.True(Vector3.Angle(Quaternion.Euler(-30, 0, 0) * Vector3.forward, v.objectPivot.forward) > 44);
 			Assert.True(swimmer.GetComponentInChildren<Animation>().IsPlaying("Move_01"));
 			Input.ReleaseMouse();
 			Engine.Step();
