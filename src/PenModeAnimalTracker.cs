@@ -65,6 +65,7 @@ public class PenModeAnimalTracker : MonoBehaviour, ITrackableEventHandler {
 
 	void OnTrackingLost() {
 		isTracking = false;
-		penModeController.LostTracker();
+		// Only the marker whose pen is shown hides it.
+		if (myCreatureType == PenModeController.selectedCreature) penModeController.LostTracker();
 	}
 }

@@ -141,13 +141,13 @@ public class PenModeController : MonoBehaviour {
 	}
 
 	public void FoundTracker (PenModeAnimalTracker _tracker) {
+		// Only the first marker found switches pens. Another marker, and its creature, is ignored
+		// until LostTracker clears isTracking.
+		if (isTracking) return;
 		// The creature is recorded even when the find is then ignored, so a marker seen from the
 		// menus still picks the pen.
 		selectedCreature = _tracker.myCreatureType;
 		if (interactionType == InteractionType.VR || penMode == PenMode.Menus) return;
-		// Only the first marker found switches pens. Another marker is ignored until LostTracker
-		// clears isTracking.
-		if (isTracking) return;
 		isTracking = true;
 		foreach (PenModeAnimalTracker t in trackers) t.myPen.gameObject.SetActive ( (t.myCreatureType == selectedCreature) );
 		ToggleSceneAndGUI (true);

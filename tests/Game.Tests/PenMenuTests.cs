@@ -32,6 +32,33 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AnotherCardSeenAndLostWhileAPenIsShownLeavesThatPenOn()
+		{
+			BuildPen();
+			TrackableBehaviour shark;
+			using (Engine.Scene())
+			{
+				shark = Make("SharkCard").AddComponent<TrackableBehaviour>();
+				PenModeAnimalTracker tr = shark.gameObject.AddComponent<PenModeAnimalTracker>();
+				tr.enterPenMenus = menus;
+				tr.penModeController = pmc;
+				tr.myCreatureType = C.Shark;
+				GameObject pen = Make("SharkPen", pmc.penParent);
+				pen.SetActive(false);
+				tr.myPen = pen.AddComponent<PenParent>();
+				pmc.trackers = new[] { pmc.trackers[0], tr };
+			}
+			Enter();
+			shark.SetStatus(TrackableBehaviour.Status.TRACKED);
+			Equal(C.Dolphin, PenModeController.selectedCreature);
+			shark.SetStatus(TrackableBehaviour.Status.NOT_FOUND);
+			True(pmc.penParent.activeSelf && pmc.PenGUIScreen.activeSelf);
+			False(pmc.ARPauseScreen.activeSelf);
+			card.SetStatus(TrackableBehaviour.Status.NOT_FOUND);
+			True(pmc.ARPauseScreen.activeSelf);
+		}
+
+		[Fact]
 		public void ChoosingAnAnimalShowsItsNameFunFactStatsAndLock()
 		{
 			PenAnimalStats.SetCreatureUnlocked(C.Dolphin);
