@@ -53,9 +53,6 @@ public class CoinPusherController : MonoBehaviour {
 	
 	void ChangeCoinLabel(int _newValue){
 		
-		// Game over fires on the frame coins reach zero; labels are still updated afterwards.
-		if (_newValue == 0) GameOver();
-		
 		currentCoins = _newValue;
 		coinLabel.text = (currentCoins).ToString();
 		
@@ -70,6 +67,9 @@ public class CoinPusherController : MonoBehaviour {
 			coinChangeLabel.color = Color.green;
 			coinChangeLabel.text = "+"+netChange;
 		}
+		
+		// Game over fires on the frame coins reach zero, once the labels are updated.
+		if (_newValue == 0) GameOver();
 		
 		NGUITools.PlaySound(coinSounds[Random.Range(0, coinSounds.Length)]);
 		
@@ -114,6 +114,7 @@ public class CoinPusherController : MonoBehaviour {
 		yield return new WaitForSeconds(0.5f);
 		
 		iTween.ScaleTo(prizeAnimationArray[_index], iTween.Hash("scale", (Vector3.one) * (0.001f), "time", 0.5f, "isLocal", true));
+		yield return new WaitForSeconds(0.5f);
 		prizeAnimationArray[_index].SetActive(false);
 	}
 	

@@ -43,7 +43,7 @@ public class EasterEggBall : MonoBehaviour
 
 			newPosition.y += lerpTrajectoryHeight * Mathf.Sin (Mathf.Clamp01 (1 - tweenTime/totalTweenTime) * Mathf.PI);
 
-			direction = transform.position - newPosition;
+			direction = newPosition - transform.position;
 
 			transform.position = newPosition;
 

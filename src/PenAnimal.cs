@@ -377,7 +377,7 @@ public class PenAnimal : MonoBehaviour {
 					//Combine right and forward directions with the dPad input, based on camera angle
 					Vector3 joystickDirection = Joystick.dPadDirection.x * joystickRight + Joystick.dPadDirection.y * joystickForward;
 
-					this.transform.rotation = Quaternion.LookRotation (Vector3.RotateTowards(this.transform.forward, joystickDirection, turnSpeed, turnSpeed));
+					this.transform.rotation = Quaternion.LookRotation (Vector3.RotateTowards(this.transform.forward, joystickDirection, turnSpeed * Time.deltaTime, turnSpeed));
 
 					if (!PenQuestController.restrictMovement)
 					{

@@ -97,14 +97,14 @@ public class PenController : MonoBehaviour
 		if(PenReleaseAnimation.releasingAnimal) return;
 		
 		// Check for UI first:
-		if(CheckUI()) return;
+		if(CheckUI(fingerPos)) return;
 
 		Camera camToUse = Camera.main;
-		// In VR the ray comes from the VR camera, but it still uses the mouse position.
+		// In VR the ray comes from the VR camera.
 		if(PenModeController.interactionType == PenModeController.InteractionType.VR) camToUse = penModeController.vrController.VRCamera;
 
 		RaycastHit newHit;
-		if(Physics.Raycast(camToUse.ScreenPointToRay(Input.mousePosition), out newHit))
+		if(Physics.Raycast(camToUse.ScreenPointToRay(fingerPos), out newHit))
 		{
 			if(newHit.collider.name == "SleepingCollider")
 			{
@@ -197,10 +197,10 @@ public class PenController : MonoBehaviour
 		myAnimal.PurifyWater(_soapTier);
 	}
 
-	bool CheckUI()
+	bool CheckUI(Vector2 _pos)
 	{
 		RaycastHit hit;
-		if(Physics.Raycast(uiCam.ScreenPointToRay(Input.mousePosition), out hit))
+		if(Physics.Raycast(uiCam.ScreenPointToRay(_pos), out hit))
 		{
 			return true;
 		}

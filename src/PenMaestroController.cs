@@ -144,6 +144,8 @@ public class PenMaestroController : MonoBehaviour
 				// Repeat back to me
 				SetTitleText("Repeat", true);
 				currentMode = MaestroModes.Playing;
+				// A hint asked for before this attempt is dropped.
+				gameButtonMessage = string.Empty;
 				
 				bool restartRound = false;
 				

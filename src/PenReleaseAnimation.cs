@@ -126,9 +126,8 @@ public class PenReleaseAnimation : MonoBehaviour {
 
         mateAnimal.GetComponent<Animation>().Play("Move_01");
 
-        // The mate and baby tween to the main animal's outside point but face the mate's outside
-        // point.
-        iTween.MoveTo(mateAnimal, iTween.Hash("position", walkToPosition_OutsideGate_Main.position, "time", runTime, "easetype", iTween.EaseType.linear));
+        // The mate and baby tween to the mate's outside point, facing it.
+        iTween.MoveTo(mateAnimal, iTween.Hash("position", walkToPosition_OutsideGate_Mate.position, "time", runTime, "easetype", iTween.EaseType.linear));
         mateAnimal.transform.LookAt(walkToPosition_OutsideGate_Mate.position, Vector3.up);
 
         if (babyAdded) {
@@ -137,7 +136,7 @@ public class PenReleaseAnimation : MonoBehaviour {
 
             babyAnimal.GetComponent<Animation>().Play("Move_01");
 
-            iTween.MoveTo(babyAnimal, iTween.Hash("position", walkToPosition_OutsideGate_Main.position, "time", runTime, "easetype", iTween.EaseType.linear));
+            iTween.MoveTo(babyAnimal, iTween.Hash("position", walkToPosition_OutsideGate_Mate.position, "time", runTime, "easetype", iTween.EaseType.linear));
             babyAnimal.transform.LookAt(walkToPosition_OutsideGate_Mate.position, Vector3.up);
         }
 
@@ -212,6 +211,7 @@ public class PenReleaseAnimation : MonoBehaviour {
 
         mainAnimal.SetActive(false);
         mateAnimal.SetActive(false);
+        babyAnimal.SetActive(false);
 
         // Cleared here and again in FadedToBlackPostRelease, whichever runs first.
         releasingAnimal = false;

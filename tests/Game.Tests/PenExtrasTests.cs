@@ -66,7 +66,7 @@ namespace Game.Tests
 			Assert.True(Engine.RunUntil(() => fade.displayMessageLabel.text.StartsWith("Time")));
 			Assert.Equal("Time for a new Clown Anemonefish to care for!", fade.displayMessageLabel.text);
 			Assert.True(release.releaseGUI.activeSelf);
-			Assert.Equal(5f, release.animalSets[0].animal_Baby.transform.position.x, 3);
+			Assert.Equal(6f, release.animalSets[0].animal_Baby.transform.position.x, 3);
 			Assert.Equal(1, PlayerPrefs.GetInt("MedalEarned_ClowningAround"));
 			// 60 left after the mate and baby, 10 for the release, 30 from the release quest.
 			Assert.Equal(80, PenPlayerStats.playerCoins);

@@ -143,6 +143,7 @@ namespace Game.Tests
 				release.walkTime = release.runTime = 1f;
 				release.animalSets = new[] { new PenReleaseAnimationAnimals { animal_Main = Animated("Main", r), animal_Mate = Animated("Mate", r), animal_Baby = Animated("Baby", r) } };
 				Wire(release).walkToPosition_OutsideGate_Main.position = new Vector3(5, 0, 10);
+				release.walkToPosition_OutsideGate_Mate.position = new Vector3(6, 0, 10);
 
 				var menus = Make("PenMenus").AddComponent<EnterPenMenus>();
 				menus.penController = pmc;
