@@ -8,6 +8,8 @@ public class FadeToBlackPanel : MonoBehaviour {
 	public UIWidget backgroundSprite;
 	public UILabel displayMessageLabel;
 
+	Coroutine displayingText;
+
 	void Awake ()
 	{
 		i = this;
@@ -46,7 +48,9 @@ public class FadeToBlackPanel : MonoBehaviour {
 
 		displayMessageLabel.GetComponent<Animation> ().Stop ();
 
-		StartCoroutine (DisplayingText (_time));
+		// An earlier message's wait is stopped, so it cannot play the out animation over this one.
+		if (displayingText != null) StopCoroutine (displayingText);
+		displayingText = StartCoroutine (DisplayingText (_time));
 
 		return (displayMessageLabel.GetComponent<Animation> () ["Caretaker_Notification_In"].length + _time + displayMessageLabel.GetComponent<Animation> () ["Caretaker_Notification_Out"].length);
 	}

@@ -105,7 +105,7 @@ public class LandingScreen : MonoBehaviour
 		            "easetype", iTween.EaseType.spring));
 		
 		
-		while (rat != 1)
+		while (rat != pageIndex)
 		{
 			yield return null;
 		}

@@ -20,5 +20,6 @@ public class MaterialScroller : MonoBehaviour {
 	
 	void ChangeScrollAmount(Vector2 _newAmount){
 		scrollAmount = _newAmount;
+		enabled = scrollAmount != Vector2.zero;
 	}
 }

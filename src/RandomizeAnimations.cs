@@ -7,6 +7,10 @@ public class RandomizeAnimations : MonoBehaviour {
 		NewAnim();
 	}
 
+	private void OnDisable() {
+		CancelInvoke("NewAnim");
+	}
+
 	private void NewAnim() {
 		GetComponent<Animation>().CrossFade(animationList[Random.Range(0, animationList.Length)]);
 		// Range(int,int) excludes max, so every index is valid; empty list throws.

@@ -190,16 +190,21 @@ namespace Game.Tests
 		[Fact]
 		public void MaterialsScrollByTheSecondAndTakeTheQueueSet()
 		{
-			Renderer river, glass; RenderQueue q;
+			Renderer river, lake, glass; RenderQueue q;
 			using (Engine.Scene())
 			{
 				river = Add<MeshRenderer>("River");
 				river.gameObject.AddComponent<MaterialScroller>().scrollAmount = new Vector2(0.5f, 0);
+				lake = Add<MeshRenderer>("Lake");
+				lake.gameObject.AddComponent<MaterialScroller>();
 				glass = Add<MeshRenderer>("Glass");
 				q = glass.gameObject.AddComponent<RenderQueue>(); q.renderQueue = 3100;
 			}
 			Engine.Run(2f);
 			Assert.Equal(1f, river.material.mainTextureOffset.x, 3);
+			lake.SendMessage("ChangeScrollAmount", new Vector2(0, 0.5f));
+			Engine.Run(2f);
+			Assert.Equal(1f, lake.material.mainTextureOffset.y, 3);
 			Assert.Equal(3100, glass.material.renderQueue);
 			q.renderQueue = 3200; Engine.Step();
 			Assert.Equal(3200, glass.material.renderQueue);
