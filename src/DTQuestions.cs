@@ -104,10 +104,10 @@ public class DTQuestions : MonoBehaviour {
     /// </summary>
     private IEnumerator TweenWinner() {
         winPanel.alpha = 1;
-        var s = Time.realtimeSinceStartup;
-        while ((Time.realtimeSinceStartup - s) < 3) {
-            var rat = (Time.realtimeSinceStartup - s) / 3f;
-            winPanel.alpha = 1 - rat*rat*rat;
+        var start = Time.realtimeSinceStartup;
+        while ((Time.realtimeSinceStartup - start) < 3) {
+            var t = (Time.realtimeSinceStartup - start) / 3f;
+            winPanel.alpha = 1 - t*t*t;
             yield return null;
         }
         winPanel.alpha = 0;
