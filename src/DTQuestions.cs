@@ -71,8 +71,7 @@ public class DTQuestions : MonoBehaviour {
                 // Entries whose category or index no longer exist in the table are logged and skipped,
                 // so stale records never stop loading.
                 try {
-                    QA qq = DTQuestions.questions[cat][idx];
-                    answeredQuestions.Add(qq);
+                    answeredQuestions.Add(DTQuestions.questions[cat][idx]);
                 } catch (Exception) {
                     Debug.Log("old QA: " + cat + ":" + idx);
                 }
