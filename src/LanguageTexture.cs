@@ -53,7 +53,7 @@ public class LanguageTexture : MonoBehaviour {
 
         Material myMat = GetComponent<Renderer>().material;
         if (myMat != null) {
-            myMat.mainTexture = (Texture)LanguageDictionary.GetTexture(myMat.mainTexture.name);
+            myMat.mainTexture = LanguageDictionary.GetTexture(myMat.mainTexture.name);
             return;
         }
 
