@@ -41,7 +41,7 @@ public class ViewerVerticalInfoPanel : MonoBehaviour {
 			// resize collider
 			col.size = new Vector3(descriptionLabel.width, descriptionLabel.height, 0);
 			// The collider is anchored top-left: a 200x300 label gives a center of (100, -150).
-			col.center = new Vector3((int)descriptionLabel.width/2, (int)-descriptionLabel.height/2, 0f);
+			col.center = new Vector3(descriptionLabel.width/2, -descriptionLabel.height/2, 0f);
 
 			// ResetPosition
 			scrollView.ResetPosition();
