@@ -53,7 +53,7 @@ public class LoadingScreen : MonoBehaviour {
                 GameObject opt = GameObject.Find( "lang_"+lang );
                 if( opt == null ) {
                     // create
-                    opt = (GameObject)GameObject.Instantiate( languageOption );
+                    opt = GameObject.Instantiate( languageOption );
                     opt.transform.parent = languageOption.transform.parent;
                     opt.transform.localScale = Vector3.one;
                     opt.transform.localPosition = Vector3.up * i * -80f;
@@ -131,11 +131,7 @@ public class LoadingScreen : MonoBehaviour {
     }
 
     Texture2D GetLocalImage( string language ) {
-        Texture2D tex = null;
-
-        tex = Resources.Load<Texture2D>( "flag_" + language );
-
-        return tex;
+        return Resources.Load<Texture2D>( "flag_" + language );
     }
 
     void SetNoBackup( string path ) {
