@@ -184,7 +184,7 @@ public class ToySceneToyPlatform : MonoBehaviour, ITrackableEventHandler
             {
                 if (myLabelsCrate != null)
                     Destroy(myLabelsCrate);
-                myLabelsCrate = (GameObject)GameObject.Instantiate(myLabelsCratePrefab);
+                myLabelsCrate = GameObject.Instantiate(myLabelsCratePrefab);
                 myLabelsCrate.transform.parent = myLabelsCratePrefab.transform.parent;
                 myLabelsCrate.transform.localPosition = myLabelsCratePrefab.transform.localPosition;
                 myLabelsCrate.transform.localRotation = myLabelsCratePrefab.transform.localRotation;
