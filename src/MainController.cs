@@ -114,12 +114,12 @@ public class MainController : MonoBehaviour {
 
 		RaycastHit hit;
 		if( Physics.Raycast( Camera.main.ScreenPointToRay( Input.mousePosition ), out hit ) ) {
-			GameObject doHit = hit.collider.gameObject;
-			DigitalToy toyHit = doHit.GetComponent<DigitalToy>();
-			LabelNode labelNode = doHit.GetComponent<LabelNode>();
-			DataNode node = doHit.GetComponent<DataNode>();
+			GameObject hitObject = hit.collider.gameObject;
+			DigitalToy toyHit = hitObject.GetComponent<DigitalToy>();
+			LabelNode labelNode = hitObject.GetComponent<LabelNode>();
+			DataNode node = hitObject.GetComponent<DataNode>();
 
-			Debug.Log( doHit.name );
+			Debug.Log( hitObject.name );
 
 			if( toyHit != null ) {
 				DigitalToyUI.ToggleFocus( toyHit );
@@ -241,9 +241,9 @@ public class MainController : MonoBehaviour {
 		// Waits one frame so the viewer has activated before Viewer.isActive is polled.
 		yield return null;
 
-		var it = Vuforia.TrackerManager.Instance.GetTracker<Vuforia.ObjectTracker>();
-		if( it != null ) {
-			it.Stop();
+		var tracker = Vuforia.TrackerManager.Instance.GetTracker<Vuforia.ObjectTracker>();
+		if( tracker != null ) {
+			tracker.Stop();
 		} else {
 			Debug.Log( "ImageTracker null" );
 		}
@@ -252,8 +252,8 @@ public class MainController : MonoBehaviour {
 			yield return null;
 		}
 
-		if( it != null )
-			it.Start();
+		if( tracker != null )
+			tracker.Start();
 	}
 
 	public void BackToMenu() {
