@@ -146,20 +146,20 @@ public class ToySceneController : MonoBehaviour
                         for (int i = 0; i < hits.Length; i++)
                         {
 
-                            RaycastHit curRay = hits[i];
-                            if (curRay.collider.GetComponent<ToySceneCard>())
+                            RaycastHit curHit = hits[i];
+                            if (curHit.collider.GetComponent<ToySceneCard>())
                             {
-                                curRay.collider.GetComponent<ToySceneCard>().OnTap();
+                                curHit.collider.GetComponent<ToySceneCard>().OnTap();
                                 break;
                             }
-                            else if (curRay.collider.GetComponent<ToySceneToyPlatform>())
+                            else if (curHit.collider.GetComponent<ToySceneToyPlatform>())
                             {
-                                curRay.collider.GetComponent<ToySceneToyPlatform>().OnTap();
+                                curHit.collider.GetComponent<ToySceneToyPlatform>().OnTap();
                                 break;
                             }
-                            else if (curRay.collider.name == "Breakable Crate")
+                            else if (curHit.collider.name == "Breakable Crate")
                             {
-                                curRay.collider.transform.parent.GetComponent<ToySceneToyPlatform>().OnTap();
+                                curHit.collider.transform.parent.GetComponent<ToySceneToyPlatform>().OnTap();
                                 break;
                             }
                         }
