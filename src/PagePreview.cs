@@ -58,7 +58,7 @@ public class PagePreview : MonoBehaviour {
 	{
 		GetPage(pageNo);
 	}
-	private void GetPage(int _int)
+	private void GetPage(int _pageNo)
 	{
 		init = true;
 		// CHANGE MANUAL LANGAUAGE BASED ON SETTINGS
@@ -68,46 +68,46 @@ public class PagePreview : MonoBehaviour {
 		case "English":
 		default:
 			// An index out of range leaves the current texture in place.
-			if(_int < pages.Length && _int >=0) { 
-				pagePreview.material.mainTexture = pages[_int];
+			if(_pageNo < pages.Length && _pageNo >=0) { 
+				pagePreview.material.mainTexture = pages[_pageNo];
 			}
 			break;
 			
 			
 		case "Chinese":
 		case "TraditionalChinese":
-			if(_int < pages_Chinese.Length && _int >=0) { 
-				pagePreview.material.mainTexture = pages_Chinese[_int];
+			if(_pageNo < pages_Chinese.Length && _pageNo >=0) { 
+				pagePreview.material.mainTexture = pages_Chinese[_pageNo];
 			}
 			break;
 			
 		case "German":
-			if(_int < pages_German.Length && _int >=0) { 
-				pagePreview.material.mainTexture = pages_German[_int];
+			if(_pageNo < pages_German.Length && _pageNo >=0) { 
+				pagePreview.material.mainTexture = pages_German[_pageNo];
 			}
 			break;
 			
 		case "Greek":
-			if(_int < pages_Greek.Length && _int >=0) { 
-				pagePreview.material.mainTexture = pages_Greek[_int];
+			if(_pageNo < pages_Greek.Length && _pageNo >=0) { 
+				pagePreview.material.mainTexture = pages_Greek[_pageNo];
 			}
 			break;
 			
 		case "Italian":
-			if(_int < pages_Italian.Length && _int >=0) { 
-				pagePreview.material.mainTexture = pages_Italian[_int];
+			if(_pageNo < pages_Italian.Length && _pageNo >=0) { 
+				pagePreview.material.mainTexture = pages_Italian[_pageNo];
 			}
 			break;
 			
 		case "Russian":
-			if(_int < pages_Russian.Length && _int >=0) { 
-				pagePreview.material.mainTexture = pages_Russian[_int];
+			if(_pageNo < pages_Russian.Length && _pageNo >=0) { 
+				pagePreview.material.mainTexture = pages_Russian[_pageNo];
 			} 
 			break;
 			
 		case "Spanish":
-			if(_int < pages_Spanish.Length && _int >=0) { 
-				pagePreview.material.mainTexture = pages_Spanish[_int];
+			if(_pageNo < pages_Spanish.Length && _pageNo >=0) { 
+				pagePreview.material.mainTexture = pages_Spanish[_pageNo];
 			} 
 			break;
 		}
