@@ -922,8 +922,8 @@ public class Viewer : MonoBehaviour {
 		}
 		// The first label text, including inactive ones, becomes the header. Tapping the same
 		// label again turns the fun fact back on and its voiceover button.
-		string test = ln.gameObject.GetComponentsInChildren<UILabel>(true)[0].text;
-		if (descriptionHeaderLabel.text == test) {
+		string labelText = ln.gameObject.GetComponentsInChildren<UILabel>(true)[0].text;
+		if (descriptionHeaderLabel.text == labelText) {
 			SetDescriptionText(LanguageDictionary.GetText(activeNode.funFactKey));
 			foreach (GameObject go in audioPlaybackButton) {
 				go.SetActive(activeNode.audioFunFact != null);
@@ -943,7 +943,7 @@ public class Viewer : MonoBehaviour {
 			foreach (GameObject go in audioPlaybackButton) {
 				go.SetActive(false);
 			}
-			descriptionHeaderLabel.text = test;
+			descriptionHeaderLabel.text = labelText;
 
 			if (GetComponent<AudioSource>().isPlaying)
 				GetComponent<AudioSource>().Stop();
