@@ -488,7 +488,7 @@ public class Viewer : MonoBehaviour {
 	/// of children under the pivot. Destroy on a missing object does not throw, so the catch blocks
 	/// are only a safeguard.
 	/// </summary>
-	void SpawnObject (string go) {
+	void SpawnObject (string path) {
 		try {
 			Destroy(spawnedBeIt);
 		}
@@ -527,7 +527,7 @@ public class Viewer : MonoBehaviour {
 		objectPivot.transform.rotation = Quaternion.identity;
 		objectPivot.transform.localScale = Vector3.one;
 
-		GameObject loadedObj = Resources.Load(go, typeof(GameObject)) as GameObject;
+		GameObject loadedObj = Resources.Load(path, typeof(GameObject)) as GameObject;
 		spawnedObject = SpawnChild(loadedObj);
 
 		// The be-it, skeleton and joystick variants are all looked up by modelPrefab under their
@@ -553,8 +553,8 @@ public class Viewer : MonoBehaviour {
 
 		descriptionHeaderLabel.text = LanguageDictionary.GetText("FunFact");
 		SetDescriptionText(LanguageDictionary.GetText(activeNode.funFactKey));
-		foreach (GameObject go2 in audioPlaybackButton) {
-			go2.SetActive(activeNode.audioFunFact != null);
+		foreach (GameObject go in audioPlaybackButton) {
+			go.SetActive(activeNode.audioFunFact != null);
 		}
 	}
 
