@@ -559,7 +559,7 @@ public class Viewer : MonoBehaviour {
 	}
 
 	GameObject SpawnChild (GameObject loadedObj) {
-		GameObject newObject = Instantiate(loadedObj) as GameObject;
+		GameObject newObject = Instantiate(loadedObj);
 		newObject.transform.parent = objectPivot;
 
 		newObject.transform.localRotation = loadedObj.transform.localRotation;
