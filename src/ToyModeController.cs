@@ -48,18 +48,18 @@ public class ToyModeController : MonoBehaviour
         }
     }
 
-    public void FoundTracker(DataNode go)
+    public void FoundTracker(DataNode _tracker)
     {
-        if (!knownTrackers.Contains(go))
-            knownTrackers.Add(go);
+        if (!knownTrackers.Contains(_tracker))
+            knownTrackers.Add(_tracker);
 
         UpdateToys();
     }
 
-    public void LostTracker(DataNode go)
+    public void LostTracker(DataNode _tracker)
     {
-        if (knownTrackers.Contains(go))
-            knownTrackers.Remove(go);
+        if (knownTrackers.Contains(_tracker))
+            knownTrackers.Remove(_tracker);
 
         UpdateToys();
     }
