@@ -71,8 +71,7 @@ public class DTQuestions : MonoBehaviour {
                 // Entries whose category or index no longer exist in the table are logged and skipped,
                 // so stale records never stop loading.
                 try {
-                    QA qq = DTQuestions.questions[cat][idx];
-                    answeredQuestions.Add(qq);
+                    answeredQuestions.Add(DTQuestions.questions[cat][idx]);
                 } catch (Exception) {
                     Debug.Log("old QA: " + cat + ":" + idx);
                 }
@@ -104,10 +103,10 @@ public class DTQuestions : MonoBehaviour {
     /// </summary>
     private IEnumerator TweenWinner() {
         winPanel.alpha = 1;
-        var s = Time.realtimeSinceStartup;
-        while ((Time.realtimeSinceStartup - s) < 3) {
-            var rat = (Time.realtimeSinceStartup - s) / 3f;
-            winPanel.alpha = 1 - rat*rat*rat;
+        var start = Time.realtimeSinceStartup;
+        while ((Time.realtimeSinceStartup - start) < 3) {
+            var t = (Time.realtimeSinceStartup - start) / 3f;
+            winPanel.alpha = 1 - t*t*t;
             yield return null;
         }
         winPanel.alpha = 0;
