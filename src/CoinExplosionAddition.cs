@@ -12,7 +12,7 @@ public class CoinExplosionAddition : MonoBehaviour {
 	public void StartCoins(){
 		while (coinsToAdd > 0){
 			
-			GameObject newCoin = (GameObject)Instantiate(coinPrefab, transform.position, transform.rotation);
+			GameObject newCoin = Instantiate(coinPrefab, transform.position, transform.rotation);
 			newCoin.GetComponent<Rigidbody>().AddForce(new Vector3(Random.Range(-3, 3), Random.Range(1, 10), 0), ForceMode.Impulse);
 			
 			coinsToAdd--;

@@ -25,7 +25,7 @@ public class PenDinoFootstepsEasterEgg : MonoBehaviour
 		GetComponent<AudioSource>().Play();
 		
 		GameObject particleObject = _leftFoot == 0 ? leftFootParticles : rightFootParticles;
-		GameObject particles = (GameObject)Instantiate(particleObject, particleObject.transform.position, Quaternion.identity);
+		GameObject particles = Instantiate(particleObject, particleObject.transform.position, Quaternion.identity);
 		particles.SetActive(true);
 		Destroy(particles, 2f);
 	}

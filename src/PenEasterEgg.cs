@@ -111,7 +111,7 @@ public class PenEasterEgg : MonoBehaviour
 			}
 			else if(node.nodeType == PenEasterEggAnimNode.NodeType.SpawnParticles)
 			{
-				GameObject particles = (GameObject)Instantiate(node.particles);
+				GameObject particles = Instantiate(node.particles);
 				particles.transform.parent = node.particles.transform.parent;
 				particles.transform.localPosition = node.particles.transform.localPosition;
 				particles.transform.localRotation = node.particles.transform.localRotation;

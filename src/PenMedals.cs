@@ -195,7 +195,7 @@ public class PenMedals : MonoBehaviour
 			{
 				// Buttons are made from a template once per component, in medals array order, and
 				// linked back through medal.medalButton.
-				GameObject medByGO = (GameObject)Instantiate(medalPrefab);
+				GameObject medByGO = Instantiate(medalPrefab);
 				medByGO.transform.parent = medalPrefab.transform.parent;
 				medByGO.transform.localPosition = medalPrefab.transform.localPosition;
 				medByGO.transform.localRotation = medalPrefab.transform.localRotation;

@@ -42,7 +42,7 @@ public class PenQuestObject : MonoBehaviour {
             // activation gets fresh tappables.
             prefab.SetActive(false);
 
-            GameObject spawnedObject = Instantiate(prefab, prefab.transform.position, prefab.transform.rotation) as GameObject;
+            GameObject spawnedObject = Instantiate(prefab, prefab.transform.position, prefab.transform.rotation);
             spawnedObject.transform.parent = prefab.transform.parent;
             spawnedObject.transform.localScale = prefab.transform.localScale;
             spawnedObject.SetActive(true);
