@@ -195,20 +195,20 @@ public class PenMedals : MonoBehaviour
 			{
 				// Buttons are made from a template once per component, in medals array order, and
 				// linked back through medal.medalButton.
-				GameObject medByGO = Instantiate(medalPrefab);
-				medByGO.transform.parent = medalPrefab.transform.parent;
-				medByGO.transform.localPosition = medalPrefab.transform.localPosition;
-				medByGO.transform.localRotation = medalPrefab.transform.localRotation;
-				medByGO.transform.localScale = medalPrefab.transform.localScale;
+				GameObject medalButton = Instantiate(medalPrefab);
+				medalButton.transform.parent = medalPrefab.transform.parent;
+				medalButton.transform.localPosition = medalPrefab.transform.localPosition;
+				medalButton.transform.localRotation = medalPrefab.transform.localRotation;
+				medalButton.transform.localScale = medalPrefab.transform.localScale;
 				
-				medByGO.transform.Find("Label").GetComponent<UILabel>().text = LanguageDictionary.GetText(medal.translationKey+"Title");
+				medalButton.transform.Find("Label").GetComponent<UILabel>().text = LanguageDictionary.GetText(medal.translationKey+"Title");
 				
 				// A two-digit index prefix keeps the grid sorting by name in array order, e.g.
 				// "03_MoneyBags".
-				medByGO.name = medalNumber.ToString("00")+"_"+medal.name.Replace(" ", string.Empty);
-				medByGO.SetActive(true);
+				medalButton.name = medalNumber.ToString("00")+"_"+medal.name.Replace(" ", string.Empty);
+				medalButton.SetActive(true);
 				
-				medal.medalButton = medByGO;
+				medal.medalButton = medalButton;
 				
 				medalNumber++;
 			}
@@ -279,12 +279,12 @@ public class PenMedals : MonoBehaviour
 		{
 			// The big tier icon follows awardTier, so tieredMedals and medalTypeTiers need an
 			// entry for each tier from 0 to 6.
-			bool tier = (i == _medal.awardTier);
+			bool showTier = (i == _medal.awardTier);
 			if(_medal.medalCanOnlyBeEarnedOnce && _medal.medalEarned)
 			{
-				tier = false;
+				showTier = false;
 			}
-			tieredMedals[i].SetActive(tier);
+			tieredMedals[i].SetActive(showTier);
 		}
 		
 		
