@@ -121,11 +121,11 @@ public class PenMaestroController : MonoBehaviour
 			stonePattern = new List<int>();
 			// Patterns grow by one note per round: 2, 3 and then 4 notes over the three rounds.
 			// Stones may repeat.
-			int numNodes = currentRound + 2;
-			while(numNodes > 0)
+			int numNotes = currentRound + 2;
+			while(numNotes > 0)
 			{
 				stonePattern.Add(Random.Range(0, stones.Count));
-				--numNodes;
+				--numNotes;
 			}
 			
 			bool retryRound = true;
