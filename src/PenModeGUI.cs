@@ -74,10 +74,10 @@ public class PenModeGUI : MonoBehaviour {
 		// over 100, 100 when over 1000. Example: a gap of 1500 moves 100 per frame until it is
 		// 1000 or less.
 		float diff = Mathf.Abs (displayCoins - PenPlayerStats.playerCoins);
-		float cointsTween = 5f;
-		if (diff > 1000f) cointsTween = 100f; else 
-			if (diff > 100f) cointsTween = 20f;
-		displayCoins = Mathf.MoveTowards (displayCoins, PenPlayerStats.playerCoins, cointsTween);
+		float coinsTween = 5f;
+		if (diff > 1000f) coinsTween = 100f; else 
+			if (diff > 100f) coinsTween = 20f;
+		displayCoins = Mathf.MoveTowards (displayCoins, PenPlayerStats.playerCoins, coinsTween);
 		coinLabel.text = displayCoins.ToString ("n0");
 
 		//CHEAT KODE!
