@@ -204,10 +204,10 @@ public class PenAnimal : MonoBehaviour {
 	{
 		if (currentState == AnimalState.Sleeping || sleeping) { return; }
 
-		StartCoroutine (HeadToBead ());
+		StartCoroutine (HeadToBed ());
 	}
 
-	IEnumerator HeadToBead()
+	IEnumerator HeadToBed()
 	{
 		sleeping = true;
 		
