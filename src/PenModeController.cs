@@ -53,7 +53,7 @@ public class PenModeController : MonoBehaviour {
 
 	public AudioClip upgradePenSound;
 
-	public PenParent selectedUpgardeParent {get; set;}
+	public PenParent selectedUpgradeParent {get; set;}
 
 	public bool isTracking;
 
@@ -188,7 +188,7 @@ public class PenModeController : MonoBehaviour {
 	}
 
 	public void UpgradeResetPen (PenParent _penParent, bool _upgrade, bool _babyAdded) {
-		selectedUpgardeParent = _penParent;
+		selectedUpgradeParent = _penParent;
 
 		// false means release the animal, true means rebuild the pen after an upgrade.
 		if (!_upgrade) {
@@ -208,7 +208,7 @@ public class PenModeController : MonoBehaviour {
 		continueRoutine = false;
 		while (!continueRoutine) yield return null;
 		continueRoutine = false;
-		selectedUpgardeParent.PenUpgradeFinished ();
+		selectedUpgradeParent.PenUpgradeFinished ();
 		GetComponent<AudioSource>().Stop();
 		GetComponent<AudioSource>().clip = upgradePenSound;
 		GetComponent<AudioSource>().Play ();

@@ -232,7 +232,7 @@ public class PenReleaseAnimation : MonoBehaviour {
         }
 
         // Release ends the upgrade flow through the selected upgrade parent.
-        penController.selectedUpgardeParent.PenUpgradeFinished();
+        penController.selectedUpgradeParent.PenUpgradeFinished();
         FadeToBlackPanel.i.FadeToBlack(1f, 0f, 1f, ReleaseFinished);
     }
 
