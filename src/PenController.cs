@@ -114,36 +114,36 @@ public class PenController : MonoBehaviour
 						
 			// Easter egg and ball hits do not return, so the same collider can also trigger the
 			// checks below.
-			if((bool)newHit.collider.GetComponent<PenEasterEgg>())
+			if(newHit.collider.GetComponent<PenEasterEgg>())
 			{
 				PenEasterEgg penEasterEgg = newHit.collider.GetComponent<PenEasterEgg>();
 				PenEasterEggPrompt.i.PromptEasterEgg(penEasterEgg.OnClick, penEasterEgg.easterEggID);
 			}
 			
-			if((bool)newHit.collider.GetComponent<EasterEggBall>())
+			if(newHit.collider.GetComponent<EasterEggBall>())
 			{
 				newHit.collider.GetComponent<EasterEggBall>().OnClick();
 			}
 
-			if((bool)newHit.collider.GetComponent<PenQuestTappable>())
+			if(newHit.collider.GetComponent<PenQuestTappable>())
 			{
 				newHit.collider.GetComponent<PenQuestTappable>().TapQuestObject(newHit.point);
 				return;
 			}
 
-			if((bool)newHit.collider.GetComponent<PenAwardMedalOnTap>())
+			if(newHit.collider.GetComponent<PenAwardMedalOnTap>())
 			{
 				newHit.collider.GetComponent<PenAwardMedalOnTap>().OnClick();
 				return;
 			}
 
-			if((bool)newHit.collider.GetComponent<PenMaestroCollider>())
+			if(newHit.collider.GetComponent<PenMaestroCollider>())
 			{
 				newHit.collider.GetComponent<PenMaestroCollider>().OnClick();
 				return;
 			}
 			
-			if((bool)newHit.collider.GetComponent<PenAnimal>())
+			if(newHit.collider.GetComponent<PenAnimal>())
 			{
 				newHit.collider.GetComponent<PenAnimal>().Attack();
 				if( newHit.collider.GetComponent<PenAnimal>().isMate && PenModeController.interactionType == PenModeController.InteractionType.VR ) 
