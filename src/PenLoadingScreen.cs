@@ -6,9 +6,7 @@ public class PenLoadingScreen : MonoBehaviour
 
 	void Update ()
 	{
-		float loadProgress = PenParent.loadingPenProgress;
-		
 		// The loading screen stays up until the pen reports full progress, a value of 1.
-		loadingScreen.SetActive(loadProgress < 1);
+		loadingScreen.SetActive(PenParent.loadingPenProgress < 1);
 	}
 }
