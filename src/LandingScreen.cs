@@ -14,7 +14,7 @@ public class LandingScreen : MonoBehaviour
 	public GameObject tapBlocker;
 	
 	public float tweenTime = 0.25f;
-	private float rat;
+	private float panelTweenValue;
 	
 	void Start()
 	{
@@ -92,7 +92,7 @@ public class LandingScreen : MonoBehaviour
 	
 	private IEnumerator TweenPanelTo(int pageIndex)
 	{
-		rat = 0.05f;
+		panelTweenValue = 0.05f;
 		
 		float start = panels.positionByX;
 		
@@ -105,7 +105,7 @@ public class LandingScreen : MonoBehaviour
 		            "easetype", iTween.EaseType.spring));
 		
 		
-		while (rat != pageIndex)
+		while (panelTweenValue != pageIndex)
 		{
 			yield return null;
 		}
@@ -113,7 +113,7 @@ public class LandingScreen : MonoBehaviour
 	
 	private void TweenPanels(float newValue)
 	{
-		rat = newValue;
+		panelTweenValue = newValue;
 		panels.positionByX = newValue;
 	}
 }
