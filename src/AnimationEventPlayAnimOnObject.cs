@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class AnimationEventPlayAnimOnObject : MonoBehaviour {
     public GameObject[] animationObjects;
-    private GameObject cObj;
+    private GameObject currentAnimationObject;
 
     /// <summary>
     /// Initializes the starting object.
@@ -15,7 +15,7 @@ public class AnimationEventPlayAnimOnObject : MonoBehaviour {
     {
         // Must be non-empty; until SetCurrentAnimationObject is called, animations go to the first
         // object.
-        cObj = animationObjects[ 0 ];
+        currentAnimationObject = animationObjects[ 0 ];
     }
 
     /// <summary>
@@ -25,7 +25,7 @@ public class AnimationEventPlayAnimOnObject : MonoBehaviour {
     public void PlayAnimation( string _animName )
     {
         // Requires an Animation component on the current object.
-        cObj.GetComponent< Animation >().CrossFade( _animName );
+        currentAnimationObject.GetComponent< Animation >().CrossFade( _animName );
     }
 
     /// <summary>
@@ -34,6 +34,6 @@ public class AnimationEventPlayAnimOnObject : MonoBehaviour {
     /// <param name="_index">_index index of the animation object.</param>
     public void SetCurrentAnimationObject( int _index )
     {
-        cObj = animationObjects[ _index ];
+        currentAnimationObject = animationObjects[ _index ];
     }
 }
