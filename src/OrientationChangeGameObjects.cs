@@ -12,7 +12,7 @@ public class OrientationChangeGameObjects : MonoBehaviour {
     /// <summary>
     /// True while the screen is wider than tall.
     /// </summary>
-    private bool h;
+    private bool isHorizontal;
 
     /// <summary>
     /// Landscape shows horizontalObject and hides verticalObject; portrait does the reverse. A
@@ -23,7 +23,7 @@ public class OrientationChangeGameObjects : MonoBehaviour {
         //w>h
         if (Screen.width > Screen.height)
         {
-            h = true;
+            isHorizontal = true;
             foreach (GameObject GO in verticalObject)
             {
                 GO.SetActive(false);
@@ -35,7 +35,7 @@ public class OrientationChangeGameObjects : MonoBehaviour {
         }
         else
         {
-            h = false;
+            isHorizontal = false;
             foreach (GameObject GO in verticalObject)
             {
                 GO.SetActive(true);
@@ -50,9 +50,9 @@ public class OrientationChangeGameObjects : MonoBehaviour {
 	void Update()
     {
         // The comparisons are strict, so a square screen never triggers a switch here.
-        if(h && Screen.width < Screen.height)
+        if(isHorizontal && Screen.width < Screen.height)
         {
-            h = false;
+            isHorizontal = false;
             foreach (GameObject GO in verticalObject)
             {
                 GO.SetActive(true);
@@ -63,9 +63,9 @@ public class OrientationChangeGameObjects : MonoBehaviour {
             }
         }
 
-        if (!h && Screen.width > Screen.height)
+        if (!isHorizontal && Screen.width > Screen.height)
         {
-            h = true;
+            isHorizontal = true;
             foreach (GameObject GO in verticalObject)
             {
                 GO.SetActive(false);
