@@ -3,7 +3,7 @@ using UnityEngine;
 public class RenderQueue : MonoBehaviour {
 
 	public int renderQueue = 0;
-	private int rendQ = 0;
+	private int appliedRenderQueue = 0;
 
 	private Material mMat;
 
@@ -13,15 +13,15 @@ public class RenderQueue : MonoBehaviour {
 		// not touch shared users.
 		mMat = GetComponent<Renderer>().material;
 		mMat.renderQueue = renderQueue;
-		rendQ = renderQueue;
+		appliedRenderQueue = renderQueue;
 	}
 
 	void Update()
 	{
-		if(rendQ != renderQueue)
+		if(appliedRenderQueue != renderQueue)
 		{
 			mMat.renderQueue = renderQueue;
-			rendQ = renderQueue;
+			appliedRenderQueue = renderQueue;
 		}
 	}
 }
