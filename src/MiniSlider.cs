@@ -49,13 +49,13 @@ public class MiniSlider : MonoBehaviour {
     void OnDragEnd(Vector2 _fingerPos)
     {
         // Snap example: x = -190 gives -190 / 125 = -1.52, which rounds to -2, so x becomes -250.
-        float tempFloat = slideObject.transform.localPosition.x / slideIncrements;
+        float snappedX = slideObject.transform.localPosition.x / slideIncrements;
 
-        tempFloat = Mathf.RoundToInt(tempFloat);
+        snappedX = Mathf.RoundToInt(snappedX);
 
-        tempFloat *= slideIncrements;
+        snappedX *= slideIncrements;
 
-        newPos.x = tempFloat;
+        newPos.x = snappedX;
 
         if(newPos.x >= 0)
         {
