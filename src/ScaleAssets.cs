@@ -30,11 +30,11 @@ public class ScaleAssets : MonoBehaviour {
             g.transform.localScale = Vector3.zero;
         }
 
-        StartCoroutine( DoMathCo() );
+        StartCoroutine( ScaleUpObjects() );
 	}
 
 
-    IEnumerator DoMathCo()
+    IEnumerator ScaleUpObjects()
     {
         yield return new WaitForSeconds( delay );
 
