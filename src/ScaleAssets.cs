@@ -9,17 +9,17 @@ public class ScaleAssets : MonoBehaviour {
     public float delay = 1.75f;
     public float scaleUpTime = 1.0f;
     public float percentile;
-    bool firstEnable;
+    bool scalesRecorded;
 
     Dictionary<GameObject, Vector3> scales = new Dictionary< GameObject, Vector3 >();
 
 	void OnEnable () 
 	{
         // Only the first enable records scales; re-enabling never restarts the grow.
-        if( firstEnable )
+        if( scalesRecorded )
             return;
 
-        firstEnable = true;
+        scalesRecorded = true;
 
         scales = new Dictionary< GameObject, Vector3 >();
 
