@@ -11,9 +11,9 @@ public class SpawnParticles : MonoBehaviour {
         gameObject.AddComponent<AudioSource>();
     }
 	
-    public void Spawn( int _particles )
+    public void Spawn( int _index )
     {
-        GameObject particle = Instantiate( particles[ _particles ], spawnPos.transform.position, Quaternion.identity ) as GameObject;
+        GameObject particle = Instantiate( particles[ _index ], spawnPos.transform.position, Quaternion.identity ) as GameObject;
         particle.transform.parent = transform;
         // One shared source means a new spawn cuts off the previous sound.
         gameObject.GetComponent<AudioSource>().Stop();
