@@ -104,7 +104,7 @@ public class AnimationController : MonoBehaviour {
     {
         // The prefab comes from SpawnParticlesIndex while _index picks the position and the sound,
         // so a call needs both lists long enough.
-        GameObject particle = Instantiate( spawnParticles[ particleIndex ], particleSpawnPos[ _index ].position, particleSpawnPos[ _index ].rotation ) as GameObject;
+        GameObject particle = Instantiate( spawnParticles[ particleIndex ], particleSpawnPos[ _index ].position, particleSpawnPos[ _index ].rotation );
         particle.transform.parent = particleSpawnPos[ _index ];
         // Spawned effects are removed after three seconds regardless of length.
         Destroy( particle, 3.0f );

@@ -13,7 +13,7 @@ public class SpawnParticles : MonoBehaviour {
 	
     public void Spawn( int _index )
     {
-        GameObject particle = Instantiate( particles[ _index ], spawnPos.transform.position, Quaternion.identity ) as GameObject;
+        GameObject particle = Instantiate( particles[ _index ], spawnPos.transform.position, Quaternion.identity );
         particle.transform.parent = transform;
         // One shared source means a new spawn cuts off the previous sound.
         gameObject.GetComponent<AudioSource>().Stop();
