@@ -108,13 +108,13 @@ public class LionPlatter : MonoBehaviour
     public void PlayAudio( AudioClip clip )
     {
         // Each call creates a temporary object so overlapping clips do not cut each other off.
-        GameObject gameObject = new GameObject( "Audio" );
-		gameObject.transform.parent = this.transform.parent;
-		AudioSource as2 = gameObject.AddComponent<AudioSource>();
+        GameObject go = new GameObject( "Audio" );
+		go.transform.parent = this.transform.parent;
+		AudioSource as2 = go.AddComponent<AudioSource>();
 		as2.clip = clip;
 		as2.Play();
 		// The object lives exactly as long as the clip, so clip must not be null.
-		GameObject.Destroy(gameObject, clip.length);
+		GameObject.Destroy(go, clip.length);
 
     }
 }
