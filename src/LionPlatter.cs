@@ -110,9 +110,9 @@ public class LionPlatter : MonoBehaviour
         // Each call creates a temporary object so overlapping clips do not cut each other off.
         GameObject go = new GameObject( "Audio" );
 		go.transform.parent = this.transform.parent;
-		AudioSource as2 = go.AddComponent<AudioSource>();
-		as2.clip = clip;
-		as2.Play();
+		AudioSource goAS = go.AddComponent<AudioSource>();
+		goAS.clip = clip;
+		goAS.Play();
 		// The object lives exactly as long as the clip, so clip must not be null.
 		GameObject.Destroy(go, clip.length);
 
