@@ -19,9 +19,9 @@ public class LionPlatter : MonoBehaviour
         anims = new List<AnimationState>();
         // Enumerating an Animation yields its states in component order; the first two are used as
         // an intro pair.
-        foreach( AnimationState ans in GetComponent< Animation >() )
+        foreach( AnimationState state in GetComponent< Animation >() )
         {
-            anims.Add( ans );
+            anims.Add( state );
         }
  
         // Needs at least two clips on this object, or indexing anims throws.
