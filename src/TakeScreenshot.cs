@@ -12,9 +12,8 @@ public class TakeScreenshot : MonoBehaviour
 			// Application.dataPath ends in "Assets" (6 characters); cutting it leaves the project
 			// folder with its trailing slash.
 			fileName = fileName.Substring(0,fileName.Length - 6);
-			int nom = this.screenNom;
 			// Example: level "Course1" with counter 3 gives "Course1" + "3" + ".png".
-			fileName = fileName + Application.loadedLevelName + nom + ".png";
+			fileName = fileName + Application.loadedLevelName + screenNom + ".png";
 			Debug.Log("captureScreenshot:"+fileName);
 			ScreenCapture.CaptureScreenshot( fileName );
 			screenNom++;
