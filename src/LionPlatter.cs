@@ -19,9 +19,9 @@ public class LionPlatter : MonoBehaviour
         anims = new List<AnimationState>();
         // Enumerating an Animation yields its states in component order; the first two are used as
         // an intro pair.
-        foreach( AnimationState ans in GetComponent< Animation >() )
+        foreach( AnimationState state in GetComponent< Animation >() )
         {
-            anims.Add( ans );
+            anims.Add( state );
         }
  
         // Needs at least two clips on this object, or indexing anims throws.
@@ -108,13 +108,13 @@ public class LionPlatter : MonoBehaviour
     public void PlayAudio( AudioClip clip )
     {
         // Each call creates a temporary object so overlapping clips do not cut each other off.
-        GameObject gameObject = new GameObject( "Audio" );
-		gameObject.transform.parent = this.transform.parent;
-		AudioSource as2 = gameObject.AddComponent<AudioSource>();
-		as2.clip = clip;
-		as2.Play();
+        GameObject go = new GameObject( "Audio" );
+		go.transform.parent = this.transform.parent;
+		AudioSource goAS = go.AddComponent<AudioSource>();
+		goAS.clip = clip;
+		goAS.Play();
 		// The object lives exactly as long as the clip, so clip must not be null.
-		GameObject.Destroy(gameObject, clip.length);
+		GameObject.Destroy(go, clip.length);
 
     }
 }
