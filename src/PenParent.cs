@@ -98,7 +98,7 @@ public class PenParent : MonoBehaviour {
 		activePen.Activate (myAnimal, myAnimalMate, myAnimalBaby);
 		if (PenModeController.interactionType == PenModeController.InteractionType.AR) {
 			// AR only. It is parented to the pen, so it is destroyed along with it.
-			GameObject occlusion = Instantiate (((_largePen) ? largeOcclusion : smallOcclusion)) as GameObject;
+			GameObject occlusion = Instantiate (((_largePen) ? largeOcclusion : smallOcclusion));
 			occlusion.transform.parent = activePen.transform;
 			occlusion.transform.localPosition = Vector3.zero;
 			occlusion.transform.localRotation = Quaternion.identity;
