@@ -13,7 +13,6 @@ public class VRTracking : MonoBehaviour,Vuforia.ITrackableEventHandler {
 
     void Awake()
     {
-        if (instance != null) { instance = this; }
         instance = this;
     }
     void Start()
