@@ -46,7 +46,7 @@ public class NodeInfo
 			// Lines with an empty first field are skipped until a category has been seen.
 			if(key == string.Empty && splitInput[0] == string.Empty) { continue; }
 			
-			if(splitInput[0] != string.Empty && splitInput[0] != string.Empty)
+			if(splitInput[0] != string.Empty)
 			{
 				key = splitInput[0];
 				if(!nodes.ContainsKey(key))
