@@ -180,11 +180,7 @@ public class DTQuestions : MonoBehaviour {
         content.SetActive(true);
         _questionLabel.text = LanguageDictionary.GetText(category + "_Q" + index);
 
-        // By convention answers[0] is the correct answer. This copy and the others list are not
-        // used below; the loop reads activeQuestion.answers directly.
-        string theAnswerString = activeQuestion.answers[0];
-        var others = new List<string>();
-        for (int i = 1; i < activeQuestion.answers.Length; i++) others.Add(activeQuestion.answers[i]);
+        // By convention answers[0] is the correct answer.
         var usedNums = new List<int>();
         // Rejection sampling: i only advances when an unused source index is drawn, so the slots
         // get a random permutation of 0..3. Every question must have at least 4 answers.
